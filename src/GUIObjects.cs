@@ -1,0 +1,12 @@
+using System;
+using QuabeLorComponents;
+using Random = UnityEngine.Random;
+using UnityEngine;
+
+/// <summary>
+/// Shared holder for the common message dialog.
+/// </summary>
+public class GUIObjects : TASingleton<GUIObjects>
+{
+	public MessageDialog messageDialog;
+}

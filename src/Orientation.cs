@@ -1,0 +1,8 @@
+/// <summary>
+/// Horizontal is 0 and is the default.
+/// </summary>
+public enum Orientation 
+{
+	Horizontal,
+	Vertical
+}
