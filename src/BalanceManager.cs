@@ -1,9 +1,6 @@
 using System;
 using System.IO;
-using State;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
-using Facebook.MiniJSON;
 
 /// <summary>
 /// Singleton that survives scene loads and holds the player's running totals; every mutator raises

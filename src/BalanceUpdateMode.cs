@@ -4,5 +4,6 @@
 public enum  BalanceUpdateMode
 {
     INCREMENTAL,
-    FULL
+    FULL,
+    NoUpdate
 }

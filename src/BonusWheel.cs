@@ -4,19 +4,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-public enum BonusWheelItemType {
-    Coins,
-    CarHealth,
-    CarHealthPlus,
-    SlowTime,
-    SlowTimePlus,
-    CarEmergencyKit,
-    CyclonSweep,
-    PiercingGlass,
-    PowerPack,
-    Gems
-};
-
 [Serializable]
 public class BonusWheelItemUI {
     public BonusWheelItemType itemType;

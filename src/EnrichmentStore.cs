@@ -1,11 +1,5 @@
-using c4.world.entities;
 using System.IO;
-using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Zip.Streams;
-using ICSharpCode.SharpZipLib.BZip2;
-using ICSharpCode.SharpZipLib.Core;
 using UnityEngine;
-using J4N_utility.Util;
 
 public class EnrichmentStore {
 

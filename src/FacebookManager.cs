@@ -151,7 +151,7 @@ public class FacebookManager : TASingleton<FacebookManager>
 	/// Initializes the SDK first if Start's init has not finished. The timeout only raises
 	/// OnFacebookLoginFailed and does not cancel the pending login.
 	/// </summary>
-	public void Login(Action successAction, Action failureAction = null, bool enableTimeout = true)
+	public void Login(Action successAction = null, Action failureAction = null, bool enableTimeout = true)
 	{
 		if(!initialized)
 		{

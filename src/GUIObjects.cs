@@ -1,5 +1,4 @@
 using System;
-using QuabeLorComponents;
 using Random = UnityEngine.Random;
 using UnityEngine;
 

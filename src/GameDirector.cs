@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using MathUtil;
-using TrafficAttack.Traffic;
 
 /// <summary>
 /// Lasting controller for game state and current scene; the first instance survives scene loads and

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TrafficAttack.Traffic;
 
 /// <summary>
 /// Every 3 seconds, starting 1 second in, adds distance while the game is in GameReady.

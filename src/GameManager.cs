@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using TrafficAttack.Garage;
-using TrafficAttack.Common;
 
 /// <summary>
 /// Lasting manager that starts and resets all gameplay subsystems, decides when ads show and counts

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MathUtil;
 
 /// <summary>
 /// Tracks a pace counter that rises by gamePaceDelta on each game-ready event and resets to 0 when

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Assets.Scripts.Model;
-using Assets.Scripts.Core.DynamicGPS;
 
 /// <summary>
 /// Singleton sustains on all game scenes.

@@ -94,7 +94,7 @@ public class GeneralCarSpawner : TASingleton<GeneralCarSpawner> {
 			spawning = true;
 			bool spawned = false;
 
-			RouteMap.PointOnSegment carLocation = 
+			PointOnSegment carLocation = 
 					TASingleton<TrafficManager>.Instance.RoadMap.FindClosestSegment(
 							mainCar.transform.position, 25f); // a cheap solution to spawn where the enemies deliberately coded not to spawn.
 			
@@ -191,12 +191,12 @@ public class GeneralCarSpawner : TASingleton<GeneralCarSpawner> {
 		
 		visited.Add(currPoint);
 		
-		ICollection<RouteMap.RouteConnection> connections = TASingleton<TrafficManager>.Instance.RoadMap.GetConnections(currPoint);
+		ICollection<RouteConnection> connections = TASingleton<TrafficManager>.Instance.RoadMap.GetConnections(currPoint);
 		if (connections != null && connections.Count > 0) {
 			// The list is shared by every recursion level, so a deeper call clears it, and a
 			// failed child can cut the parent's remaining candidates short.
 			unvisitedPoints.Clear();
-			foreach (RouteMap.RouteConnection connection in connections) {
+			foreach (RouteConnection connection in connections) {
 				Vector3 nextPoint = connection.TargetPoint;
 
 				if (!visited.Contains(nextPoint)) {

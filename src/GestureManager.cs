@@ -333,7 +333,7 @@ public class GestureManager : TASingleton<GestureManager> {
 
         if (TASingleton<DebugManager>.Instance.disableAutoCollect) {
             // Manual collection uses a wider sphere cast for swipes (35) than for taps (5).
-            float radius = gesture.swipe == Swipe.None ? SWIPE_THRESHOLD : 35;
+            float radius = gesture.swipe == EasyTouch.SwipeType.None ? SWIPE_THRESHOLD : 35;
             RaycastHit[] hits = GetTouchedObjectsWithRadius(gesture, radius, collectablesLayerMask);
             for (int i = 0; i < hits.Length; ++i) {
                 GameObject obj = hits[i].collider.gameObject;
@@ -346,7 +346,7 @@ public class GestureManager : TASingleton<GestureManager> {
 
         // A swipe cancels placing only when draggable weapons are off. Otherwise placing starts
         // only on the very first frame of the touch.
-        if (!TASingleton<GUIProxy>.Instance.IsDraggableWeapons() && gesture.swipe != Swipe.None) { // cancel bombplacing
+        if (!TASingleton<GUIProxy>.Instance.IsDraggableWeapons() && gesture.swipe != EasyTouch.SwipeType.None) { // cancel bombplacing
             inBombPlacing = false;
         } else if (gesture.actionTime == 0 && !inCameraMovement && !inItemCollection) {
             inBombPlacing = true;

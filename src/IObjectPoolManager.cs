@@ -12,7 +12,7 @@ public interface IObjectPoolManager
     /// <summary>
     /// Tile coordinates default to 0, so callers that omit them place the object in tile (0,0).
     /// </summary>
-    GameObject GetGameObject(String prefabname, Vector3 loc, float surfaceAngle, ObjectAttributes attributes, int globalTileX = 0, int globalTileY = 0);
+    GameObject GetGameObject(String prefabname, Vector3 loc, float surfaceAngle = 0, ObjectAttributes attributes = null, int globalTileX = 0, int globalTileY = 0);
     void returnGameObject(GameObject go);
     void Destroy();
     void GetCurrentState();

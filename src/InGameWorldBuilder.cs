@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using WorldProtosMapProxies;
 using UnityEngine;
 
 public class InGameWorldBuilder : TASingleton<InGameWorldBuilder> 
@@ -90,7 +89,7 @@ public class InGameWorldBuilder : TASingleton<InGameWorldBuilder>
 			// The loop ends only when the car is gone.
 			if(car == null) break;
 			
-			if (car.carState == CarController.CarState.Game)
+			if (car.carState == CarStateEnum.DRIVING)
 			{
 				Vector3 carPosition = car.transform.position;
 				MapTileID currentTileID = TASingleton<SiteCacheManager>.Instance.CalcMapTileIDForPosition(carPosition.x, carPosition.z);

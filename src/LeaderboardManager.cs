@@ -40,7 +40,7 @@ public class LeaderboardManager : TASingleton<LeaderboardManager>
 		this.leaderboard = leaderboard;
 	}
 	
-	public void LoadLeaderboard(Action<Leaderboard> callback) {
+	public void LoadLeaderboard(Action<Leaderboard> callback = null) {
 		// A request made while one is running is ignored, and its callback is not passed on.
 		if(inLoading == false) {
 			leaderboard = null;

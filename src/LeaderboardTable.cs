@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using C4.Networking;
 
 /// <summary>
 /// Fixed pool of maxEntryCount rows, created once and refilled by FillTable; rows beyond the leader

@@ -159,7 +159,7 @@ public class LobbyHandler : MonoBehaviour {
 		
 		// GPS mode shows a fixed model and hides the site selector; otherwise the cached model of
 		// the chosen site is shown.
-		if(TASingleton<GameSettings>.Instance.MovementMode == SiteMovementMode.GPS)
+		if(TASingleton<GameSettings>.Instance.MovementMode == NavSourceEnum.GPS)
 		{		
 			bgo = Utility.NewInstance(gpsModelPrefab, Vector3.zero);
 			SiteTitle.text = "GPS LIVE PLAY";
@@ -476,7 +476,7 @@ public class LobbyHandler : MonoBehaviour {
 				
 			case "SitePanel" :
 				// In GPS mode the site panel does nothing.
-				if (TASingleton<GameSettings>.Instance.MovementMode != SiteMovementMode.GPS)
+				if (TASingleton<GameSettings>.Instance.MovementMode != NavSourceEnum.GPS)
 				{
 					UpdateFullPlayerBalance();
 					TASingleton<GameDirector>.Instance.GoSiteSelection();

@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using c4.world.entities;
-using J4N_utility.Util;
 
 /// <summary>
 /// Keeps a growing list of client-world points for the player. index is the next point to hand out,
@@ -18,12 +16,12 @@ public class LocationManager : TASingleton<LocationManager>
 	public double lat = 0.0f;
 	public double lon = 0.0f;
 	public bool initiated = false;
-	TAPoint xyoffset = null;
+	TAPoint xyoffset;
 	public int index = 0;
 	private ArrayList route;
 	StaticRouteProvider provider = null;
 	public bool gpsConnected;
-	public MapPoint initialLocation = null;
+	public MapPoint initialLocation;
 	public bool gamestop = false;
 
 	private float desiredAccuracyInMeters = 1;

@@ -3,7 +3,6 @@ using System.IO;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using TemplateTypes;
 
 /// <summary>
 /// Singleton that holds the player's messages, keyed and ordered by message id, and a queue of

@@ -11,6 +11,18 @@ public struct NavLoc
 	public bool junction;
 	public Int32[] linkPoints;
     private MapTileID tileID;
+
+	public NavLoc(Vector3 loc, bool junction, Int32[] linkPoints) : this(0, loc, junction, linkPoints)
+	{
+	}
+
+	public NavLoc(int id, Vector3 loc, bool junction, Int32[] linkPoints)
+	{
+		this.id = id;
+		this.loc = loc;
+		this.junction = junction;
+		this.linkPoints = linkPoints;
+	}
 }
 
 public enum NavSourceEnum

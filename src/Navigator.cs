@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using TemplateTypes;
 
 /// <summary>
 /// A stage spans raw route points startPointId through endPointId inclusive.
@@ -423,7 +422,7 @@ public class Navigator : TASingleton<Navigator>
 		{
 			if (!this.gamestop)
 			{
-				if ((TASingleton<NetworkInterface>.Instance.NetMode == NetworkModeEnum.SINGLE) || 
+				if ((TASingleton<NetworkInterface>.Instance.NetMode == NetworkModeEnum.SOLO) || 
             			TASingleton<NetworkInterface>.Instance.NetMode == NetworkModeEnum.HOST || 
             			TASingleton<NetworkInterface>.Instance.NetMode == NetworkModeEnum.NOSERVER)
 				{

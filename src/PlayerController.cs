@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using WellFired;
 
 // This is the only place that should ever access the profile file.
 
@@ -1234,7 +1233,7 @@ public class PlayerController : TASingleton<PlayerController> {
             if (TASingleton<DebugManager>.Instance.startStage >=1)
             {
                 int level = TASingleton<LevelManager>.Instance.GetLevelForStage(TASingleton<DebugManager>.Instance.startStage);
-                sourceTask.setState(sourceTask.GetLevel() >= level ? TaskState.PASSED : TaskState.FAILED);
+                sourceTask.setState(sourceTask.GetLevel() >= level ? TaskState.ACHIEVED : TaskState.NEW);
             }
 
             TASingleton<TaskManager>.Instance.AddTask(sourceTask);

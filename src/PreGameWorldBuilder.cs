@@ -1,5 +1,4 @@
 using c4.world.entities;
-using ClientAPI.Route;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.ootii.Helpers;
 
 /// <summary>
 /// Pooled building part: puts one shooter on the roof when the car is within distanceToSpawn and

@@ -9,7 +9,8 @@ public enum RouteEnum
 	HolonR2,
 	TelAvivR1,
 	NewYorkR1,
-    Rokah
+    Rokah,
+    DEFAULT
 }
 
 public enum RouteTravelType

@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using ProtoBuf;
 using UnityEngine;
 
 public abstract class UserNotification

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ICSharpCode.SharpZipLib.GZip;
 
 /// <summary>
 /// An undirected segment: (a,b) equals (b,a). The hash is a sum so that it does not depend on

@@ -23,5 +23,6 @@ public enum NetworkModeEnum
 public enum NetworkType
 {
 	UDP,
-	TCP
+	TCP,
+	NetworkReachableViaWiFi
 }

@@ -9,7 +9,7 @@ using UnityEngine;
 /// while the car slows.
 /// </summary>
 [AddComponentMenu("Camera-Control/Smooth Follow CSharp")]
-public class SmoothFollowCSharp : MonoBehaviour {
+public class SmoothFollow : MonoBehaviour {
 
 	// The target we are following
 	public Transform target;
@@ -41,6 +41,7 @@ public class SmoothFollowCSharp : MonoBehaviour {
 	bool playingStop;
 	float playTime;
 	float delta;
+	bool ignoreTimeScale;
 	void Start()	
 	{
 		car = TASingleton<GameStaticConfigurator>.Instance.GetCar().GetComponent<Car>();
@@ -51,6 +52,7 @@ public class SmoothFollowCSharp : MonoBehaviour {
 	    // Early out if we don't have a target
 	    if (!target)
 	        return;
+		float deltaTime = ignoreTimeScale ? GameManager.realDeltaTime : Time.deltaTime;
 			
 	    // Calculate the current rotation angles
 	    wantedRotationAngle = target.eulerAngles.y;
@@ -60,10 +62,10 @@ public class SmoothFollowCSharp : MonoBehaviour {
 	    currentHeight = transform.position.y;
 	
 	    // Damp the rotation around the y-axis		
-		currentRotationAngle = Mathf.LerpAngle (currentRotationAngle, wantedRotationAngle, rotationDamping * Time.deltaTime);
+		currentRotationAngle = Mathf.LerpAngle (currentRotationAngle, wantedRotationAngle, rotationDamping * deltaTime);
 	
 	    // Damp the height
-		currentHeight = Mathf.Lerp (currentHeight, wantedHeight, heightDamping * Time.deltaTime);
+		currentHeight = Mathf.Lerp (currentHeight, wantedHeight, heightDamping * deltaTime);
 
 	    // Convert the angle into a rotation
 	    var currentRotation = Quaternion.Euler (0, currentRotationAngle, 0);
@@ -103,6 +105,15 @@ public class SmoothFollowCSharp : MonoBehaviour {
 											freezeZ ? 0f : transform.eulerAngles.z);
 	}
 	
+	/// <summary>
+	/// With true the damping runs on real time, so the camera keeps following while the game is
+	/// slowed or paused.
+	/// </summary>
+	public void SetIgnoreTimeScale(bool ignore)
+	{
+		ignoreTimeScale = ignore;
+	}
+
 	void PlayStopAnim(float delta)
 	{
 		playingStop = true;

@@ -264,6 +264,16 @@ public class StopAttackWave : BossWave
         Invoke("ShowCameraRotationTutorialMessage", 0.1f);
     }
 
+    void ShowTutorialAttackMessage()
+    {
+        TutorialManager.Instance.ShowMessage("TutorialAttack");
+    }
+
+    void ShowCameraRotationTutorialMessage()
+    {
+        TutorialManager.Instance.ShowMessage("AmbushRotationTutorial");
+    }
+
     void LaunchAttack()
     {    
         if (TutorialManager.Instance.IsInTutorial() && interceptionCount == 0)
@@ -337,8 +347,8 @@ public class StopAttackWave : BossWave
     public override bool CanBeLaunchedNow()
     {
         // Both enums are cast to int before comparing, so the config's wave type only needs the
-        // same numeric value as WaveType.StopAttack.
-        return WaveConfig != null && (int)WaveConfig.waveType == (int)WaveType.StopAttack && LevelManager.Instance.GetCurrentRound() >= WaveConfig.initialRound;
+        // same numeric value as BossWaveType.StopAttackWave.
+        return WaveConfig != null && (int)WaveConfig.waveType == (int)BossWaveType.StopAttackWave && LevelManager.Instance.GetCurrentRound() >= WaveConfig.initialRound;
     }
 
     public override bool ForceCompletionWhenTimeEnds()

@@ -4,5 +4,6 @@
 public enum TutStartingCriteria
 {
 	AUTO = 0,
-	CUSTOM
+	CUSTOM,
+	WAVE_START
 }

@@ -1,25 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-public enum WeatherClouds {
-	VERY_CLOUDY,
-	CLOUDY,
-	TINY_CLOUD,
-	CLEAR
-}
-
-public enum WeatherSeason {
-	SUMMER,
-	AUTUMN,
-	WINTER_SNOW,
-	SPRING
-}
-
-public enum TimeofDay {
-	NIGHT,
-	DAY
-}
-
 /// <summary>
 /// One weather preset. skyDomeMaterials are names under Resources/Weather, and FSEffect are prefab
 /// names under Resources/2DEffects.

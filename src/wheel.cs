@@ -62,7 +62,7 @@ public class wheel : MonoBehaviour {
 	void Update () {
         if (moveable != null) 
 		{
-			if(moveable.state == Moveable.State.COASTING)
+			if(moveable.state == MoveableState.MOVING)
 			{
 				RotateWheel(gameObject, moveable.GetSpeed(), rotationVector);
 
@@ -86,7 +86,7 @@ public class wheel : MonoBehaviour {
 			}
 
 		}
-        else if (carScript != null && carScript.carState == Car.CarState.NORMAL)
+        else if (carScript != null && carScript.carState == CarStateEnum.DRIVING)
         {
             RotateWheel(gameObject, carScript.actualSpeed, rotationVector);
         }

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks the task popup that introduces a wave.
+/// </summary>
+public class WaveIntroMessage : MonoBehaviour
+{
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace Game.Tests
+{
+    /// <summary>Starts the player as a user does, types commands into it and returns what it printed.</summary>
+    public static class PlayerRun
+    {
+        public static string NewDataDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        public static string Run(string commands, string dataDir = null)
+        {
+            dataDir ??= NewDataDir();
+            var info = new ProcessStartInfo("dotnet")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                UseShellExecute = false,
+                WorkingDirectory = AppContext.BaseDirectory,
+            };
+            info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
+            info.ArgumentList.Add("--data");
+            info.ArgumentList.Add(dataDir);
+            using Process p = Process.Start(info);
+            var error = p.StandardError.ReadToEndAsync();
+            p.StandardInput.Write(commands.Replace("\r", "") + "\nquit\n");
+            p.StandardInput.Close();
+            string output = p.StandardOutput.ReadToEnd();
+            if (!p.WaitForExit(120000)) p.Kill(true);
+            return output + error.Result;
+        }
+    }
+}
