@@ -48,7 +48,7 @@ namespace Player
             gm.gameObject.AddComponent<SegmentTimer>();
             GameObject keep = gm.gameObject;
             Manager<DebugManager>(null, keep);
-            Manager<SiteCacheManager>(null, keep).siteModels = new GameObject[0];
+            Manager<SiteCacheManager>(null, keep).siteModels = System.Array.ConvertAll(Prefabs.SiteIDs, id => Resources.Load<GameObject>("Sites/" + id + "Model"));
             Manager<GestureManager>(null, keep);
             Manager<WeaponManager>(null, keep);
             Manager<PUManager>(null, keep);
@@ -137,7 +137,7 @@ namespace Player
             store.restorePurchasesItem = Pack("restore_purchases", 0, 0, 0, "store_restore_purchases");
 
             FacebookManager facebook = Manager<FacebookManager>();
-            facebook.contestObjectIDs = new string[0];
+            facebook.contestObjectIDs = new[] { "weekly_contest" };
             facebook.freeCoinsForInvitingFriends = 200;
             facebook.freeGemsForConnect = 2;
             facebook.defaultPlayerTexture = new Texture2D(64, 64);
@@ -374,12 +374,23 @@ namespace Player
             Label("ErrorText", dialog.errorMessage, "weeklyrace_connect_msg");
             Label("FreeCoinsText", dialog.errorMessage, "weeklyrace_connect_free_coins");
             Button("ConnectToFacebookButton", dialog.errorMessage, "general_connect");
-            foreach (string name in new[] { "SendGiftDialog", "GridContainer", "GoalsPanel", "TableBG", "BigBG" })
+            foreach (string name in new[] { "SendGiftDialog", "GridContainer", "TableBG", "BigBG" })
                 Obj(name, go);
+            GameObject goals = Obj("GoalsPanel", go);
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject goal = Obj("GoalPanel" + i, goals);
+                goal.AddComponent<UIPanel>();
+                Label("GoalLabel", goal);
+            }
             GameObject bottom = Obj("BottomPanel", go);
             foreach (string name in new[] { "CurrentGoalPanel", "ContestEndedPanel" })
                 Obj(name, bottom);
-            Obj("CurrentPrizePanel", go);
+            GameObject prize = Obj("CurrentPrizePanel", go);
+            Label("CurrentPrizelLabel", prize);
+            GameObject prizeItem = Obj("PrizeItem0", prize);
+            Label("CountLabel", prizeItem);
+            Obj("ItemImage", prizeItem).AddComponent<UISprite>();
             Button("RefreshButton", go);
             GameObject invite = Button("InviteFriendsButton", go);
             Label("CoinsValue", Obj("FreeCoinsText", invite));

@@ -171,7 +171,7 @@ public class SiteCacheManager : TASingleton<SiteCacheManager>
 
     public void LoadPackage()
     {
-        if (TASingleton<GameSettings>.Instance.EnrichmentProcess == EnrichmentWorkProcess.SERVER_LIVE &&
+        if (TASingleton<GameSettings>.Instance.EnrichmentProcess == EnrichmentWorkProcess.LOCAL &&
             TASingleton<GameSettings>.Instance.MovementMode == NavSourceEnum.GENERATED)
         {
             this.enrichmentPackage = TASingleton<GameSettings>.Instance.Route.ToString();

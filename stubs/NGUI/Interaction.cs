@@ -9,8 +9,6 @@ public class UICamera : MonoBehaviour
 
     public bool useMouse = true;
     public bool useTouch = true;
-    public bool useKeyboard = true;
-    public bool useController = true;
 
     public static UICamera current;
     public static Camera currentCamera;
@@ -290,7 +288,6 @@ public class UIGrid : MonoBehaviour
 public class UIDraggablePanel : MonoBehaviour
 {
     public bool repositionClipping;
-    public Vector3 scale = Vector3.one;
     Vector3 mStart;
 
     void Awake() { mStart = transform.localPosition; }

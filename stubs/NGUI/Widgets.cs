@@ -17,8 +17,6 @@ public class BetterList<T> : IEnumerable<T>
         buffer[size++] = item;
     }
 
-    public void Clear() { size = 0; }
-    public T[] ToArray() { T[] a = new T[size]; Array.Copy(buffer, a, size); return a; }
     public IEnumerator<T> GetEnumerator() { for (int i = 0; i < size; i++) yield return buffer[i]; }
     IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 }
@@ -40,18 +38,14 @@ public abstract class UIWidget : MonoBehaviour
     public bool hasChanged { get { return mChanged; } set { mChanged = value; } }
 
     public virtual void MarkAsChanged() { mChanged = true; }
-    public virtual void MakePixelPerfect() { }
 }
 
 public class UILabel : UIWidget
 {
-    public enum Effect { None, Shadow, Outline }
-
     [SerializeField] UIFont mFont;
     [SerializeField] string mText = "";
     [SerializeField] int mLineWidth;
     [SerializeField] Color mEffectColor = Color.black;
-    public Effect effectStyle;
 
     public UIFont font { get { return mFont; } set { if (mFont != value) { mFont = value; mChanged = true; } } }
     public string text { get { return mText; } set { value = value ?? ""; if (mText != value) { mText = value; mChanged = true; } } }

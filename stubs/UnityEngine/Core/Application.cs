@@ -61,7 +61,6 @@ namespace UnityEngine
 
         public static float time => (float)(inFixed ? fixedNow : now);
         public static float deltaTime => inFixed ? fixedDeltaTime : dt;
-        public static float smoothDeltaTime => dt;
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float fixedTime => (float)fixedNow;
@@ -97,7 +96,14 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Engine.Log("Error: " + (message?.ToString() ?? "Null"));
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogException(Exception exception) => Engine.Log("Exception: " + exception);
+        public static void LogException(Exception exception)
+        {
+            var sb = new StringBuilder("Exception: " + exception.GetType().FullName + ": " + exception.Message);
+            foreach (string line in (exception.StackTrace ?? "").Split('\n'))
+                if (line.Trim().Length > 0 && !line.Contains(" System.Reflection.")) sb.Append('\n').Append(line.TrimEnd('\r'));
+            Engine.Log(sb.ToString());
+        }
+
         public static void LogException(Exception exception, Object context) => LogException(exception);
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f, bool depthTest = true) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f, bool depthTest = true) { }

@@ -40,7 +40,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; private set; }
         public static bool multiTouchEnabled { get; set; } = true;
-        public static Vector3 acceleration { get; set; } = new Vector3(0f, 0f, -1f);
         public static int touchCount => touchList.Length;
         public static Touch[] touches => (Touch[])touchList.Clone();
         public static Touch GetTouch(int index) => touchList[index];

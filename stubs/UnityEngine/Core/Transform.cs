@@ -11,9 +11,7 @@ namespace UnityEngine
         internal Transform par;
         internal readonly List<Transform> kids = new List<Transform>();
 
-        public Transform parent { get => par; set => Engine.SetParent(this, value, true); }
-        public void SetParent(Transform parent) => Engine.SetParent(this, parent, true);
-        public void SetParent(Transform parent, bool worldPositionStays) => Engine.SetParent(this, parent, worldPositionStays);
+        public Transform parent { get => par; set => Engine.SetParent(this, value); }
 
         public Vector3 localPosition { get => lp; set => lp = value; }
         public Quaternion localRotation { get => lr; set => lr = value; }
@@ -38,10 +36,6 @@ namespace UnityEngine
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
         public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
-
-        public Matrix4x4 localToWorldMatrix =>
-            par == null ? Matrix4x4.TRS(lp, lr, ls) : par.localToWorldMatrix * Matrix4x4.TRS(lp, lr, ls);
-        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
 
         public Transform root
         {
@@ -91,7 +85,6 @@ namespace UnityEngine
             return par == null ? v : par.TransformPoint(v);
         }
 
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
@@ -99,11 +92,8 @@ namespace UnityEngine
             return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
         }
 
-        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 TransformDirection(float x, float y, float z) => rotation * new Vector3(x, y, z);
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 InverseTransformDirection(float x, float y, float z) => InverseTransformDirection(new Vector3(x, y, z));
 
         static float Div(float a, float b) => b == 0f ? 0f : a / b;
 
@@ -116,8 +106,6 @@ namespace UnityEngine
 
         public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
         public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
-        public void Translate(Vector3 translation, Transform relativeTo) =>
-            position += relativeTo != null ? relativeTo.TransformDirection(translation) : translation;
 
         public void Rotate(Vector3 eulerAngles) => Rotate(eulerAngles, Space.Self);
 
