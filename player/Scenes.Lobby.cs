@@ -12,7 +12,7 @@ namespace Player
 
         static void LobbyScene()
         {
-            GameObject lobby = Obj("Lobby", SelectionUIRoot());
+            GameObject lobby = Obj("Lobby", MainCameraUIRoot());
             LobbyHandler handler = lobby.AddComponent<LobbyHandler>();
 
             GameObject scroll = Obj("PUPanel", lobby);
@@ -62,7 +62,7 @@ namespace Player
 
         static void SiteScene()
         {
-            GameObject root = SelectionUIRoot();
+            GameObject root = MainCameraUIRoot();
             GameObject go = Obj("SiteSelection", root);
             SiteSelection handler = go.AddComponent<SiteSelection>();
             SelectionControls(handler, root, go);
@@ -102,7 +102,7 @@ namespace Player
 
         static void CarSelectionScene()
         {
-            GameObject root = SelectionUIRoot();
+            GameObject root = MainCameraUIRoot();
             GameObject go = Obj("CarSelection");
             go.layer = PreviewLayer;
             CarSelection handler = go.AddComponent<CarSelection>();
@@ -146,7 +146,7 @@ namespace Player
         // ---------------------------------------------------------------- shared pieces
 
         /// <summary>A UI root whose camera is the main camera (EasyTouch picks with it).</summary>
-        static GameObject SelectionUIRoot()
+        static GameObject MainCameraUIRoot()
         {
             GameObject root = Obj("UI Root");
             root.AddComponent<UIRoot>();

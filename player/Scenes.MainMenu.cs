@@ -66,6 +66,8 @@ namespace Player
             Manager<AirplaneSpawner>(null, keep);
             // SetServerMode sets the navigation source at boot, so the navigator is needed from the menu on.
             Manager<Navigator>(null, keep);
+            // Every CarSkin asks it for the scene's "Car" at Start, the lobby and car selection ones too.
+            Manager<GameStaticConfigurator>(null, keep);
 
             Manager<GameDirector>();
             GameObject player = Obj("PlayerManager");
@@ -141,6 +143,8 @@ namespace Player
             facebook.freeCoinsForInvitingFriends = 200;
             facebook.freeGemsForConnect = 2;
             facebook.defaultPlayerTexture = new Texture2D(64, 64);
+            // How long a contest score submit may take before the game offers a retry.
+            facebook.defaultTimeout = 10;
 
             ContestManager contest = Manager<ContestManager>();
             contest.goals = new[] { Goal(1000, 5), Goal(5000, 10), Goal(20000, 20) };
@@ -359,45 +363,6 @@ namespace Player
             action.AddComponent<BoxCollider>();
             action.AddComponent<UserMessageActionButton>();
             Label("ActionLabel", action);
-        }
-
-        /// <summary>The weekly race dialog with the panels it switches; the table fills once logged in.</summary>
-        static LeaderboardDialog BuildLeaderboardDialog(GameObject parent)
-        {
-            GameObject go = Obj("LeaderboardDialog", parent);
-            LeaderboardDialog dialog = go.AddComponent<LeaderboardDialog>();
-            dialog.timeLabel = Label("TimeLabel", go);
-            dialog.totalCoins = Label("TotalCoins", go);
-            dialog.trickOrTreatButton = Button("TrickOrTreatButton", go);
-            dialog.progressButton = Button("ProgressButton", go);
-            dialog.errorMessage = Obj("ErrorMessage", go);
-            Label("ErrorText", dialog.errorMessage, "weeklyrace_connect_msg");
-            Label("FreeCoinsText", dialog.errorMessage, "weeklyrace_connect_free_coins");
-            Button("ConnectToFacebookButton", dialog.errorMessage, "general_connect");
-            foreach (string name in new[] { "SendGiftDialog", "GridContainer", "TableBG", "BigBG" })
-                Obj(name, go);
-            GameObject goals = Obj("GoalsPanel", go);
-            for (int i = 0; i < 3; i++)
-            {
-                GameObject goal = Obj("GoalPanel" + i, goals);
-                goal.AddComponent<UIPanel>();
-                Label("GoalLabel", goal);
-            }
-            GameObject bottom = Obj("BottomPanel", go);
-            foreach (string name in new[] { "CurrentGoalPanel", "ContestEndedPanel" })
-                Obj(name, bottom);
-            GameObject prize = Obj("CurrentPrizePanel", go);
-            Label("CurrentPrizelLabel", prize);
-            GameObject prizeItem = Obj("PrizeItem0", prize);
-            Label("CountLabel", prizeItem);
-            Obj("ItemImage", prizeItem).AddComponent<UISprite>();
-            Button("RefreshButton", go);
-            GameObject invite = Button("InviteFriendsButton", go);
-            Label("CoinsValue", Obj("FreeCoinsText", invite));
-            Obj("Arrow", Obj("NoPlayingFriendsMessage", go));
-            Button("CloseDialog", go).AddComponent<DialogCloseButton>().dialog = dialog;
-            go.SetActive(false);
-            return dialog;
         }
     }
 }

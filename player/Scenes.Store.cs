@@ -15,9 +15,8 @@ namespace Player
             handler.coinsLabel = Label("CoinsLabel", store);
             handler.gemsLabel = Label("GemsLabel", store);
             handler.salePanel = Obj("SalePanel", store).AddComponent<UIPanel>();
-            Label("SaleTitle", handler.salePanel.gameObject, "store_sale_title");
             handler.saleTimeLabel = Label("SaleTimeLabel", handler.salePanel.gameObject);
-            handler.betaMessage = Label("BetaMessage", store, "store_beta_message").gameObject;
+            handler.betaMessage = Label("BetaMessage", store).gameObject;
             handler.betaMessage.AddComponent<TweenScale>().enabled = false;
             handler.betaMessage.SetActive(false);
             handler.coinsAddedSound = Obj("CoinsAddedSound", store).AddComponent<AudioSource>();
@@ -77,7 +76,7 @@ namespace Player
             handler.nameInput.maxChars = 20;
             handler.profileUITexture = Obj("ProfilePicture", stats).AddComponent<UITexture>();
             handler.facebookButton = Button("FacebookButton", stats, "general_connect").GetComponent<UIButton>();
-            handler.facebookLogoutButton = Button("LogoutFromFacebookButton", stats, "playerinfo_logout").GetComponent<UIButton>();
+            handler.facebookLogoutButton = Button("LogoutFromFacebookButton", stats).GetComponent<UIButton>();
             Button("BackButton", stats);
             handler.levelDebugPanel = Obj("LevelDebugPanel", stats);
             handler.levelDebugProfileText = Label("LevelDebugProfileText", handler.levelDebugPanel);

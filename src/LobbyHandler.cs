@@ -86,7 +86,7 @@ public class LobbyHandler : MonoBehaviour {
 		
 		UpdateBalance();
 
-		Utility.NGUIAttachOnclick(gameObject, OnClick, true);
+		Utility.NGUIAttachOnclick(gameObject, OnClick, false);
 	}
 	
 	

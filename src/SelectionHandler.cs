@@ -61,7 +61,7 @@ public abstract class SelectionHandler : MonoBehaviour {
     protected void StartHandler() {
         Camera cam = uiRoot.GetComponentInChildren<Camera>();
         cam.gameObject.SetActive(true);
-        Utility.NGUIAttachOnclick(uiRoot.gameObject, OnClick, true);
+        Utility.NGUIAttachOnclick(uiRoot.gameObject, OnClick, false);
     }
 
     private void UpdateBalanceLabel() {

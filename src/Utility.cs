@@ -191,12 +191,12 @@ public static class Utility
 
     /// <summary>
     /// Every clickable (collider-carrying) object under go, go included, sends its clicks to
-    /// handler, which dispatches on the clicked object's name. With includeInactive false, objects
-    /// under inactive parents keep their own handlers.
+    /// handler, which dispatches on the clicked object's name. Hidden ones are included (buttons and
+    /// dialogs shown later), unless activeOnly is set.
     /// </summary>
-    public static void NGUIAttachOnclick(GameObject go, UIEventListener.VoidDelegate handler, bool includeInactive = true)
+    public static void NGUIAttachOnclick(GameObject go, UIEventListener.VoidDelegate handler, bool activeOnly = false)
     {
-        foreach (Collider collider in go.GetComponentsInChildren<Collider>(includeInactive))
+        foreach (Collider collider in go.GetComponentsInChildren<Collider>(!activeOnly))
         {
             UIEventListener.Get(collider.gameObject).onClick = handler;
         }

@@ -240,6 +240,34 @@ public class UIPopupList : MonoBehaviour
         if (string.IsNullOrEmpty(mSelectedItem)) { if (items.Count > 0) selection = items[0]; }
         else { string s = mSelectedItem; mSelectedItem = null; selection = s; }
     }
+
+    GameObject mChild;
+
+    // A click opens the drop-down: one clickable label per item, named after it; pressing one picks it.
+    void OnClick()
+    {
+        if (mChild != null) { OnSelect(false); return; }
+        mChild = new GameObject("Drop-down List");
+        mChild.layer = gameObject.layer;
+        mChild.transform.parent = transform;
+        foreach (string item in items)
+        {
+            GameObject go = new GameObject(item);
+            go.layer = gameObject.layer;
+            go.transform.parent = mChild.transform;
+            go.AddComponent<UILabel>().text = isLocalized ? Localization.Localize(item) : item;
+            go.AddComponent<BoxCollider>();
+            UIEventListener listener = UIEventListener.Get(go);
+            listener.parameter = item;
+            listener.onPress = (g, pressed) => { if (pressed) selection = (string)UIEventListener.Get(g).parameter; };
+        }
+    }
+
+    // Losing the selection (a pick, or a click elsewhere) closes the drop-down.
+    void OnSelect(bool isSelected)
+    {
+        if (!isSelected && mChild != null) { NGUITools.Destroy(mChild); mChild = null; }
+    }
 }
 
 public class UIGrid : MonoBehaviour

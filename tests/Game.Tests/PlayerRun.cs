@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
@@ -14,7 +15,11 @@ namespace Game.Tests
             return dir;
         }
 
-        public static string Run(string commands, string dataDir = null)
+        public static string Run(string commands, string dataDir = null, params string[] playerArgs) =>
+            Run((IDictionary<string, string>)null, commands, dataDir, playerArgs);
+
+        /// <summary>As above, with environment variables set for the player (e.g. FB_FRIENDS_FILE).</summary>
+        public static string Run(IDictionary<string, string> environment, string commands, string dataDir = null, params string[] playerArgs)
         {
             dataDir ??= NewDataDir();
             var info = new ProcessStartInfo("dotnet")
@@ -28,6 +33,8 @@ namespace Game.Tests
             info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
             info.ArgumentList.Add("--data");
             info.ArgumentList.Add(dataDir);
+            foreach (string arg in playerArgs) info.ArgumentList.Add(arg);
+            if (environment != null) foreach (var kv in environment) info.Environment[kv.Key] = kv.Value;
             using Process p = Process.Start(info);
             var error = p.StandardError.ReadToEndAsync();
             p.StandardInput.Write(commands.Replace("\r", "") + "\nquit\n");

@@ -1,0 +1,219 @@
+using System;
+using UnityEngine;
+
+namespace Player
+{
+    public static partial class Prefabs
+    {
+        static readonly string[] Scenery =
+        {
+            "BSchool.1", "BSchool.2", "BSchool.4", "NYC-B-103", "NYC-B-106", "NYC-B-107", "NYC-B-108", "NYC-B-301", "NYC-B-305",
+            "NYC-B-307", "NYC-B-308", "NYC-B-201", "NYC-B-202", "NYC-B-203", "NYC-B-205", "RealTree3", "RealTree2", "RealTree6", "RealTree8",
+        };
+
+        /// <summary>The enemy cars and the calculated level from which each one takes part.</summary>
+        static readonly (string name, int level)[] EnemyCars =
+        {
+            ("GeneralCar05", 1), ("GeneralCar07", 1), ("GeneralCar09", 2), ("GeneralCar10", 3), ("GeneralCar13", 1),
+            ("GeneralCar15", 4), ("GeneralCar16", 5), ("GeneralCar17", 6), ("GeneralCar18", 7),
+        };
+
+        static readonly string[] Landmarks =
+        {
+            "EmpireState", "NYCAmericanMuseumNHistory", "NYCTimeSQ2", "NYCMadisonSQRGarden", "NYCNYU1", "NYCNYU2", "NYCNYU3", "NYCCityhall",
+            "NYCWS.1", "NYCWS.2", "NYCWS.3", "NYCWS.4", "NYCWS.5", "NYCWS.6", "NYCWS.7", "NYCWS.8",
+        };
+
+        /// <summary>Pool entries that are only parked and handed out here (their behaviour belongs to later jobs).</summary>
+        static readonly string[] Plain =
+        {
+            "Airplane01", "AirBomb", "BulletProjectile", "SniperProjectile", "MissleProjectile", "RoofShooter1",
+            "TimeBomb1", "Landmine1", "TNTCrate1", "RoadBlast", "AirStrike", "Missile", "TimeBomb2", "Fire1",
+            "Detonator-Tiny", "Detonator-Sparks", "Detonator-TinyBullet", "Detonator-Insanity", "Detonator-Mega", "Detonator-Chunks",
+            "Detonator-Carhit", "Detonator-Multi", "SmallCarHitEffect", "Coin1", "Coin2", "Coin3", "HealthBox1", "SurpriseBox1",
+            "BadSurpriseBox1", "2xCombo", "3xCombo", "4xCombo", "SuperCombo",
+        };
+
+        static partial void RegisterGame()
+        {
+            foreach (string name in Plain) Resources.RegisterPrefab(name, go => go.AddComponent<Poolable>());
+            foreach (string name in Scenery) Resources.RegisterPrefab(name, BuildScenery);
+            foreach (string name in Landmarks) Resources.RegisterPrefab("Lndmrk-" + name, BuildScenery);
+            Resources.RegisterPrefab("SimpleShot1", BuildShot);
+            foreach (var car in EnemyCars) Resources.RegisterPrefab(car.name, go => BuildEnemyCar(go, car.level));
+            foreach (string name in new[] { "Thrower1", "Thrower2" }) Resources.RegisterPrefab(name, BuildThrower);
+            foreach (string name in new[] { "Dynamite", "Grenade" }) Resources.RegisterPrefab(name, BuildThrownObject);
+            Resources.RegisterPrefab("BarrelStack01", BuildBarrels);
+            Resources.RegisterPrefab("MapTile", BuildMapTile);
+            Resources.RegisterPrefab("RoadPiece", BuildRoadPiece);
+            Resources.RegisterPrefab("TrafficLight", BuildTrafficLight);
+            foreach (string name in new[] { "Rain", "Snow" }) Resources.RegisterPrefab("2DEffects/" + name, go => go.AddComponent<ParticleSystem>());
+        }
+
+        static GameObject Child(GameObject parent, string name, Action<GameObject> build = null)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.parent = parent.transform;
+            build?.Invoke(go);
+            return go;
+        }
+
+        /// <summary>The default weapon: an unlimited shot that blows up where it lands.</summary>
+        static void BuildShot(GameObject go)
+        {
+            go.AddComponent<Poolable>();
+            Child(go, "BombVisual", c => c.AddComponent<MeshRenderer>());
+            Shot shot = go.AddComponent<Shot>();
+            shot.unlimited = true;
+            shot.impactRadius = 40;
+            shot.defaultExplosionPower = 30;
+            shot.immediateExplosion = true;
+        }
+
+        /// <summary>An enemy car: the mover on the root, its turning and body containers, a collider tagged general_car.</summary>
+        static void BuildEnemyCar(GameObject go, int level)
+        {
+            go.layer = LayerMask.NameToLayer("Enemies");
+            go.AddComponent<Poolable>();
+            go.AddComponent<CoinAwarding>();
+            Moveable car = go.AddComponent<Moveable>();
+            car.initialLevel = level;
+            car.baseMaxHealth = 20 + 5 * level;
+            car.baseDamagePercent = 10;
+            car.difficulityRating = 10;
+            car.defaultSpeedAddition = 10;
+            car.explosionEffect = Resources.Load<GameObject>("Detonator-Carhit");
+            car.healthBar = HealthBar(go);
+            GameObject offset = Child(go, "OffsetContainer");
+            GameObject model = Child(offset, "ModelContainer", c =>
+            {
+                c.AddComponent<Animation>();
+                StaticShadow shadow = c.AddComponent<StaticShadow>();
+                shadow.width = 14;
+                shadow.height = 30;
+            });
+            Child(model, "Body", c =>
+            {
+                c.layer = go.layer;
+                c.tag = "general_car";
+                c.AddComponent<MeshFilter>();
+                c.AddComponent<MeshRenderer>();
+                c.AddComponent<BoxCollider>().size = new Vector3(14, 10, 30);
+                c.AddComponent<GeneralCarModel>();
+            });
+        }
+
+        /// <summary>A thrower: the person that ducks and throws, and the hand holding the next throw.</summary>
+        static void BuildThrower(GameObject go)
+        {
+            go.layer = LayerMask.NameToLayer("Enemies");
+            go.AddComponent<Poolable>();
+            Child(go, "person", c => c.AddComponent<Animation>());
+            Child(go, "Hand", c => c.AddComponent<GrenadeHolder>());
+            Thrower thrower = go.AddComponent<Thrower>();
+            thrower.thrownObjPrefabs = new[] { Resources.Load<GameObject>("Dynamite"), Resources.Load<GameObject>("Grenade") };
+            thrower.hidingDistance = 10;
+            thrower.runningSpeed = 60;
+            thrower.hidingDurationRange = new FloatRange(1, 2);
+        }
+
+        /// <summary>A thrown explosive: it flies at the car and carries an attack sphere that hurts on touch.</summary>
+        static void BuildThrownObject(GameObject go)
+        {
+            go.layer = LayerMask.NameToLayer("Enemies");
+            go.AddComponent<Poolable>().notGroundObject = true;
+            go.AddComponent<SphereCollider>().radius = 4;
+            go.AddComponent<Rigidbody>().isKinematic = true;
+            ThrownObject thrown = go.AddComponent<ThrownObject>();
+            thrown.attachAttacker = true;
+            thrown.explosionProximity = 1;
+            thrown.lifeDuration = 6;
+            thrown.maxThrowingSpeed = 3000;
+            thrown.maxElevation = 60;
+            thrown.sizeInAir = 1;
+            thrown.interceptionAwardCoins = 5;
+            thrown.interceptionAwardScore = 10;
+            thrown.explosionRadiusPrefab = Engine.CreateAsset("AttackRadius", a =>
+            {
+                a.tag = "attacker";
+                SphereCollider sphere = a.AddComponent<SphereCollider>();
+                sphere.radius = 6;
+                sphere.isTrigger = true;
+                a.AddComponent<AttackSphere>().damagePercent = 10;
+            });
+        }
+
+        static void BuildBarrels(GameObject go)
+        {
+            go.layer = LayerMask.NameToLayer("Enemies");
+            go.tag = "enemyexplosives";
+            go.AddComponent<Poolable>();
+            go.AddComponent<MeshRenderer>();
+            go.AddComponent<BoxCollider>().size = new Vector3(10, 10, 10);
+            Enemy barrels = go.AddComponent<Enemy>();
+            barrels.baseMaxHealth = 10;
+            barrels.baseDamagePercent = 10;
+            barrels.healthBar = HealthBar(go);
+            go.AddComponent<Attacker>().damagePercent = 10;
+        }
+
+        /// <summary>The enemy's health bar (prefabs carry their own, so none is made at stage preparation).</summary>
+        static EnemyHealthBar HealthBar(GameObject enemy)
+        {
+            return Child(enemy, "HealthBar", c =>
+            {
+                Child(c, "fg", b => b.AddComponent<UISprite>());
+                Child(c, "bg", b => b.AddComponent<UISprite>());
+                c.AddComponent<EnemyHealthBar>();
+            }).GetComponent<EnemyHealthBar>();
+        }
+
+        /// <summary>A ground tile: a renderer that takes the terrain materials and a collider for bomb placing.</summary>
+        static void BuildMapTile(GameObject go)
+        {
+            go.layer = LayerMask.NameToLayer("MapTiles");
+            go.AddComponent<MeshFilter>();
+            go.AddComponent<MeshRenderer>();
+            go.AddComponent<BoxCollider>().size = new Vector3(256, 1, 256);
+            go.AddComponent<MapTile>();
+        }
+
+        /// <summary>A road segment mesh with its crosswalk and street-name children.</summary>
+        static void BuildRoadPiece(GameObject go)
+        {
+            go.layer = LayerMask.NameToLayer("RoadSegments");
+            go.AddComponent<MeshFilter>();
+            go.AddComponent<MeshRenderer>();
+            go.AddComponent<BoxCollider>().isTrigger = true;
+            go.AddComponent<SegmentGameObject>();
+            go.AddComponent<Poolable>().notGroundObject = true;
+            Child(go, "Crosswalk", c => c.AddComponent<MeshRenderer>());
+            Child(go, "RoadText", c => c.AddComponent<TextMesh>());
+        }
+
+        static void BuildScenery(GameObject go)
+        {
+            go.layer = LayerMask.NameToLayer("MapElements");
+            go.AddComponent<MeshFilter>();
+            go.AddComponent<MeshRenderer>();
+            go.AddComponent<BoxCollider>().size = new Vector3(40, 60, 40);
+            go.AddComponent<Poolable>();
+        }
+
+        /// <summary>A traffic light across the road: its lamps, the countdown label spot and the stop trigger.</summary>
+        static void BuildTrafficLight(GameObject go)
+        {
+            go.AddComponent<Poolable>();
+            foreach (string lamp in new[] { "RedLight", "GreenLight", "YellowLight" }) Child(go, lamp, c => c.AddComponent<MeshRenderer>());
+            Child(go, "LabelPosition").transform.localPosition = new Vector3(0, 40, 0);
+            Child(go, "StopLine", c =>
+            {
+                c.tag = "traffic_light";
+                BoxCollider box = c.AddComponent<BoxCollider>();
+                box.size = new Vector3(60, 20, 8);
+                box.isTrigger = true;
+            });
+            go.AddComponent<TrafficLight>();
+        }
+    }
+}
