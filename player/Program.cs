@@ -44,7 +44,7 @@ namespace Player
         public static bool Command(string line)
         {
             if (line.Length == 0 || line.StartsWith("#")) return true;
-            string[] parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            string[] parts = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
             Console.WriteLine("> " + line);
             switch (parts[0])
             {
@@ -52,10 +52,10 @@ namespace Player
                     Engine.Run(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture), FrameTime);
                     break;
                 case "click":
-                    Act(parts, go => UICamera.SimulateClick(go));
+                    Act(parts, (go, rest) => UICamera.SimulateClick(go));
                     break;
                 case "tap":
-                    Act(parts, go => EasyTouch.SimulateTap(go));
+                    Act(parts, (go, rest) => EasyTouch.SimulateTap(go));
                     break;
                 case "swipe":
                     EasyTouch.SimulateSwipe(parts[1] == "left" ? EasyTouch.SwipeType.Left : EasyTouch.SwipeType.Right);
@@ -67,7 +67,7 @@ namespace Player
                     Engine.Step(FrameTime);
                     break;
                 case "type":
-                    Act(parts, go => go.GetComponent<UIInput>().text = parts.Length > 2 ? parts[2] : "");
+                    Act(parts, (go, rest) => go.GetComponent<UIInput>().text = rest);
                     break;
                 case "quit":
                     return false;
@@ -78,16 +78,22 @@ namespace Player
             return !Engine.QuitRequested;
         }
 
-        static void Act(string[] parts, Action<GameObject> action)
+        /// <summary>
+        /// Acts on the active object named by the longest run of leading words (names may hold
+        /// spaces), handing on the words after it.
+        /// </summary>
+        static void Act(string[] parts, Action<GameObject, string> action)
         {
-            GameObject go = parts.Length > 1 ? GameObject.Find(parts[1]) : null;
-            if (go == null)
+            string[] words = parts.Length > 1 ? parts[1].Split(' ', StringSplitOptions.RemoveEmptyEntries) : new string[0];
+            for (int n = words.Length; n > 0; n--)
             {
-                Console.WriteLine("no active object named " + (parts.Length > 1 ? parts[1] : ""));
+                GameObject go = GameObject.Find(string.Join(" ", words, 0, n));
+                if (go == null) continue;
+                action(go, string.Join(" ", words, n, words.Length - n));
+                Engine.Step(FrameTime);
                 return;
             }
-            action(go);
-            Engine.Step(FrameTime);
+            Console.WriteLine("no active object named " + (parts.Length > 1 ? parts[1] : ""));
         }
     }
 }
