@@ -46,9 +46,7 @@ namespace Player
             // The name is an input field: typing into it changes the label the handler compares.
             GameObject nameInput = Obj("PlayerName", screen);
             nameInput.AddComponent<BoxCollider>();
-            UIInput input = nameInput.AddComponent<UIInput>();
-            input.maxChars = 20;
-            input.label = over.PlayerName = handler.playerNameLabel = Label("Label", nameInput);
+            nameInput.AddComponent<UIInput>().label = over.PlayerName = handler.playerNameLabel = Label("Label", nameInput);
 
             over.contestReminderLabel = Label("ContestReminderPanel", screen, "weeklyrace_connect_msg");
             over.contestReminderLabel.gameObject.AddComponent<BoxCollider>();
@@ -192,7 +190,6 @@ namespace Player
             wheel.spinCurve = AnimationCurve.Linear(0f, 2f, 1f, 0.1f);
             wheel.spinSound = Obj("SpinSound", go).AddComponent<AudioSource>();
             wheel.spinSound.clip = Resources.Load<AudioClip>("Audio/wheel_tick");
-            wheel.spinSound.clip.length = 0.05f;
             wheel.uiRegistry = new BonusWheelItemUI[7];
             for (int i = 0; i < 7; i++)
             {

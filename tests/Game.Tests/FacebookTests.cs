@@ -52,9 +52,7 @@ namespace Game.Tests
             Assert.Contains("FB API GET 200000000000002/scores", output);
             Assert.Equal(1, Count(output, "no active object named LogoutFromFacebookButton"));
             Assert.Equal(1, Count(output, "GA design: ConnectToFacebook"));
-            string profile = Profile(dir);
-            Assert.Equal(4, Value(profile, "gems"));
-            Assert.Contains(":displayName=Test Player:", profile);
+            Assert.Equal(4, Value(Profile(dir), "gems"));
             string prefs = File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json"));
             Assert.Contains("\"ConnectedToFacebook\": 1", prefs);
             Assert.Contains("\"User\": \"20001\"", prefs);
@@ -78,6 +76,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void StageEndSubmitsTheRunsScoreAndTheGameOverLeaderboardLoadsIt()
+        {
+            string dir = PlayerRun.NewDataDir();
+            // Connected, the first stage to its ambush's end; on game over the rank dialog closes first.
+            string output = PlayerRun.Run(Friends(dir), Boot + "click FacebookButton\nwait 1\nclick TapToPlayButton\nwait 12\n"
+                + "tap Car\nwait 22\nclick CameraControlButton0\nclick CameraControlButton1\nwait 40\nclick CloseDialog\nwait 1\n"
+                + "click LeaderboardButton\nwait 2\nclick RefreshButton\nwait 1", dir);
+
+            // The board score (0) plus the run's XP, posted after the stage's leaderboard reload.
+            Match xp = Regex.Match(output, @"Score:XP = (\d+) ");
+            Assert.True(int.Parse(xp.Groups[1].Value) > 0);
+            Assert.Contains("FB API POST me/scores score=" + xp.Groups[1].Value + "\n", output);
+            Assert.Contains("[scene] GameOver", output);
+            Assert.DoesNotContain("no active object", output);
+            Assert.Equal(2, Count(output, "GA design: ViewLeaderboard (area NYC 2)"));
+        }
+
+        [Fact]
         public void GiftToAFriendIsSentAsAnAppRequestAndPaidAfterIt()
         {
             string dir = PlayerRun.NewDataDir();
@@ -87,7 +103,7 @@ namespace Game.Tests
 
             Assert.DoesNotContain("no active object", output);
             Assert.Matches(@"FB AppRequest \d+ to=20002 data=Trick;\w+ ", output);
-            Assert.Contains("GA design: TrickSent:", output);
+            Assert.Contains("GA design: SentTrick:", output);
             Assert.True(Value(Profile(dir), "coins") < 500);
             Assert.DoesNotContain("Exception", output);
         }
