@@ -39,7 +39,7 @@ namespace Player
             table.sendGiftDialog = BuildSendGiftDialog(go);
             // The score tab, selected: it fills the table whenever the leaderboard loads.
             GameObject tab = Obj("ScoreSelector", go);
-            Label("SelectorLabel", tab, "weeklyrace_score");
+            Label("SelectorLabel", tab);
             dialog.leaderboardSelector = tab.AddComponent<LeaderboardSelector>();
             dialog.leaderboardSelector.table = table;
             dialog.leaderboardSelector.isSelected = true;

@@ -28,10 +28,9 @@ namespace Player
         static readonly string[] Plain =
         {
             "Airplane01", "AirBomb", "BulletProjectile", "SniperProjectile", "MissleProjectile", "RoofShooter1",
-            "TimeBomb1", "Landmine1", "TNTCrate1", "RoadBlast", "AirStrike", "Missile", "TimeBomb2", "Fire1",
+            "Landmine1", "TNTCrate1", "RoadBlast", "AirStrike", "Missile", "TimeBomb2", "Fire1",
             "Detonator-Tiny", "Detonator-Sparks", "Detonator-TinyBullet", "Detonator-Insanity", "Detonator-Mega", "Detonator-Chunks",
-            "Detonator-Carhit", "Detonator-Multi", "SmallCarHitEffect", "Coin1", "Coin2", "Coin3", "HealthBox1", "SurpriseBox1",
-            "BadSurpriseBox1", "2xCombo", "3xCombo", "4xCombo", "SuperCombo",
+            "Detonator-Carhit", "Detonator-Multi", "SmallCarHitEffect", "2xCombo", "3xCombo", "4xCombo", "SuperCombo",
         };
 
         static partial void RegisterGame()
@@ -40,6 +39,15 @@ namespace Player
             foreach (string name in Scenery) Resources.RegisterPrefab(name, BuildScenery);
             foreach (string name in Landmarks) Resources.RegisterPrefab("Lndmrk-" + name, BuildScenery);
             Resources.RegisterPrefab("SimpleShot1", BuildShot);
+            Resources.RegisterPrefab("TimeBomb1", BuildTimeBomb);
+            for (int i = 1; i <= 3; i++)
+            {
+                int value = i;
+                Resources.RegisterPrefab("Coin" + i, go => Collectable<Coin>(go).coinValue = value);
+            }
+            Resources.RegisterPrefab("HealthBox1", BuildHealthBox);
+            Resources.RegisterPrefab("SurpriseBox1", go => BuildSurpriseBox(go, false));
+            Resources.RegisterPrefab("BadSurpriseBox1", go => BuildSurpriseBox(go, true));
             foreach (var car in EnemyCars) Resources.RegisterPrefab(car.name, go => BuildEnemyCar(go, car.level));
             foreach (string name in new[] { "Thrower1", "Thrower2" }) Resources.RegisterPrefab(name, BuildThrower);
             foreach (string name in new[] { "Dynamite", "Grenade" }) Resources.RegisterPrefab(name, BuildThrownObject);
@@ -58,16 +66,59 @@ namespace Player
             return go;
         }
 
-        /// <summary>The default weapon: an unlimited shot that blows up where it lands.</summary>
+        /// <summary>The default weapon: an unlimited shot (one in stock, never used up) that blows up where it lands.</summary>
         static void BuildShot(GameObject go)
         {
             go.AddComponent<Poolable>();
             Child(go, "BombVisual", c => c.AddComponent<MeshRenderer>());
             Shot shot = go.AddComponent<Shot>();
             shot.unlimited = true;
+            shot.initialBalance = 1;
             shot.impactRadius = 40;
             shot.defaultExplosionPower = 30;
             shot.immediateExplosion = true;
+        }
+
+        /// <summary>A bomb with a fuse: its stock is the inventory item's usage; it blows up a moment after it lands.</summary>
+        static void BuildTimeBomb(GameObject go)
+        {
+            go.AddComponent<Poolable>();
+            Child(go, "BombVisual", c => c.AddComponent<MeshRenderer>());
+            TimeBomb bomb = go.AddComponent<TimeBomb>();
+            bomb.impactRadius = 60;
+            bomb.defaultExplosionPower = 40;
+            bomb.defaultBurnDuration = 1;
+            bomb.isSpecialAttack = true;
+        }
+
+        /// <summary>A pick-up: on the Collectables layer, tagged for the touch and the car, expiring when left.</summary>
+        static T Collectable<T>(GameObject go) where T : CollectableItem
+        {
+            go.layer = LayerMask.NameToLayer("Collectables");
+            go.tag = "collectable";
+            go.AddComponent<Poolable>();
+            go.AddComponent<MeshRenderer>();
+            go.AddComponent<SphereCollider>().radius = 8;
+            go.AddComponent<Expirable>();
+            return go.AddComponent<T>();
+        }
+
+        static void BuildHealthBox(GameObject go)
+        {
+            HealthBox box = Collectable<HealthBox>(go);
+            box.healthAmount = 20;
+            box.awardPrefab = Engine.CreateAsset("HealthAward", a =>
+            {
+                Child(Child(a, "Model"), "HeartModel", c => c.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null));
+                a.AddComponent<HealthAward>();
+            });
+        }
+
+        static void BuildSurpriseBox(GameObject go, bool bad)
+        {
+            Child(go, "Boom");
+            Child(go, "Crate", c => c.AddComponent<MeshRenderer>());
+            Collectable<SurpriseBox>(go).isBad = bad;
         }
 
         /// <summary>An enemy car: the mover on the root, its turning and body containers, a collider tagged general_car.</summary>
@@ -133,6 +184,12 @@ namespace Player
             thrown.sizeInAir = 1;
             thrown.interceptionAwardCoins = 5;
             thrown.interceptionAwardScore = 10;
+            thrown.moneyBagAwardPrefab = Engine.CreateAsset("MoneyBagAward", a =>
+            {
+                Child(a, "Bag", c => c.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null));
+                a.AddComponent<MoneyBagAward>();
+            });
+            thrown.healthAwardPrefab = Resources.Load<HealthBox>("HealthBox1").awardPrefab;
             thrown.explosionRadiusPrefab = Engine.CreateAsset("AttackRadius", a =>
             {
                 a.tag = "attacker";
@@ -150,6 +207,7 @@ namespace Player
             go.AddComponent<Poolable>();
             go.AddComponent<MeshRenderer>();
             go.AddComponent<BoxCollider>().size = new Vector3(10, 10, 10);
+            go.AddComponent<CoinAwarding>();
             Enemy barrels = go.AddComponent<Enemy>();
             barrels.baseMaxHealth = 10;
             barrels.baseDamagePercent = 10;

@@ -21,7 +21,6 @@ namespace Player
             handler.leaderboardDialog = leaderboard;
             handler.Complete = Obj("Complete", screen);
             handler.Failed = Obj("Failed", screen);
-            handler.Failed.SetActive(false);
 
             GameObject results = Obj("Results", screen);
             over.stageSuccessPanel = Obj("StageSuccessPanel", results);
@@ -75,7 +74,6 @@ namespace Player
             GameObject ui = Obj("UI Root");
             ui.AddComponent<UIRoot>();
             GameObject cam = Obj("Camera", ui);
-            cam.tag = "MainCamera";
             cam.AddComponent<Camera>();
             cam.AddComponent<UICamera>();
             GameObject anchor = Obj("Anchor", ui);
@@ -150,15 +148,18 @@ namespace Player
         internal static ScoreSubmitErrorDialog BuildScoreSubmitErrorDialog(GameObject parent)
         {
             GameObject go = Obj("ScoreSubmitErrorDialog", parent);
+            go.SetActive(false);
+            UILabel label = Label("Message", go);
+            GameObject retry = Button("RetryButton", go);
+            Button("CloseButton", go);
+            // Added after its buttons: its Awake binds the clicks of the colliders below it.
             go.AddComponent<GUIDialog>();
             ScoreSubmitErrorDialog dialog = go.AddComponent<ScoreSubmitErrorDialog>();
             dialog.errorMessage = "gamescene_score_submit_error";
             dialog.noActiveRaceMessage = "gamescene_race_over";
             dialog.retryMessage = "gamescene_score_submit_retry";
-            dialog.label = Label("Message", go);
-            dialog.retryButton = Button("RetryButton", go).GetComponent<UIButton>();
-            Button("CloseButton", go);
-            go.SetActive(false);
+            dialog.label = label;
+            dialog.retryButton = retry.GetComponent<UIButton>();
             return dialog;
         }
 
@@ -186,7 +187,7 @@ namespace Player
             Obj("Arrow", go).transform.localPosition = new Vector3(2.6f, 0f, 0f);
             wheel.itemDistanceFromCenter = 2f;
             wheel.itemY = 0.1f;
-            // Turns a second: fast at the start, slowing down, never 0 (the tick wait divides by it).
+            // Turns a second over the spin (t from 0 to 1): fast, then slower, never 0 (the sound tick divides by it).
             wheel.spinCurve = AnimationCurve.Linear(0f, 2f, 1f, 0.1f);
             wheel.spinSound = Obj("SpinSound", go).AddComponent<AudioSource>();
             wheel.spinSound.clip = Resources.Load<AudioClip>("Audio/wheel_tick");

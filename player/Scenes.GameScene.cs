@@ -82,6 +82,7 @@ namespace Player
             cam.tag = "MainCamera";
             Camera camera = cam.AddComponent<Camera>();
             camera.farClipPlane = 3000;
+            camera.cullingMask = ~(1 << LayerMask.NameToLayer("GUI"));
             cam.AddComponent<AudioListener>();
             cam.AddComponent<CameraShaker>();
 
@@ -125,12 +126,21 @@ namespace Player
 
         static void Hud()
         {
+            // NGUI's layout: the root scales an 800-unit-high virtual screen to the orthographic GUI camera's 2 units.
             GameObject root = Obj("UI Root");
-            root.AddComponent<UIRoot>();
+            UIRoot uiRoot = root.AddComponent<UIRoot>();
+            uiRoot.automatic = false;
+            uiRoot.manualHeight = 800;
             root.layer = LayerMask.NameToLayer("GUI");
             GameObject uiCam = Obj("Camera", root);
             uiCam.layer = root.layer;
-            uiCam.AddComponent<Camera>();
+            Camera guiCamera = uiCam.AddComponent<Camera>();
+            guiCamera.orthographic = true;
+            guiCamera.orthographicSize = 1;
+            guiCamera.nearClipPlane = -10;
+            guiCamera.farClipPlane = 10;
+            guiCamera.depth = 1;
+            guiCamera.cullingMask = 1 << root.layer;
             UICamera uiCamera = uiCam.AddComponent<UICamera>();
             GameObject center = Obj("Anchor-Center", uiCam);
             UIAnchor centerAnchor = center.AddComponent<UIAnchor>();
@@ -150,6 +160,7 @@ namespace Player
             gui.coinsLabel = Label("CoinsLabel", stats);
             gui.diamondsLabel = Label("DiamondsLabel", stats);
             gui.coinsSprite = Obj("CoinsSprite", stats).AddComponent<UISprite>();
+            gui.coinsSprite.gameObject.AddComponent<Animation>();
             gui.rankLabel = Label("RankLabel", stats);
             gui.waveLabel = Label("WaveLabel", stats);
             gui.clockLabel = Label("ClockLabel", stats);
@@ -217,7 +228,9 @@ namespace Player
             gui.cameraRightButton = Button("CameraRightButton", bottom);
             gui.cameraLeftButton = Button("CameraLeftButton", bottom);
             gui.cameraRightButton.layer = gui.cameraLeftButton.layer = root.layer;
-            Button("CameraButton", topRight).layer = root.layer;
+            HudPlace(Button("CameraButton", topRight), 560, 250);
+            HudPlace(gui.cameraRightButton, 520, -250);
+            HudPlace(gui.cameraLeftButton, -520, -250);
 
             gui.trafficLightLabel = Label("TrafficLightLabel", center);
             gui.trafficLightLabel.gameObject.SetActive(false);
@@ -228,16 +241,34 @@ namespace Player
             GameObject weapons = Obj("WeaponsPanel", bottom);
             weapons.AddComponent<TweenPosition>().enabled = false;
             gui.weaponsPanel = weapons.AddComponent<WeaponsPanel>();
-            GameObject item = WeaponItem("WeaponPanel1", weapons, "SimpleShot1");
-            item.AddComponent<Showable>().available = true;
-            item.AddComponent<WeaponPanel>();
+            // One box a weapon, fanned out from the (hidden) active weapon box: the first is the default weapon.
+            var items = new List<Showable>();
+            foreach (string weapon in new[] { "SimpleShot1", "TimeBomb1" })
+            {
+                GameObject item = WeaponItem("WeaponPanel" + (items.Count + 1), weapons, weapon);
+                item.AddComponent<Showable>();
+                item.AddComponent<WeaponPanel>();
+                items.Add(item.GetComponent<Showable>());
+            }
             gui.activeWeaponPanel = WeaponItem("ActiveWeaponPanel", bottom, null);
-            gui.activeWeaponPanel.AddComponent<ShowableMenuToggler>().items = new[] { item.GetComponent<Showable>() };
+            gui.activeWeaponPanel.transform.localPosition = new Vector3(-600, -330, 0);
+            gui.activeWeaponPanel.AddComponent<ShowableMenuToggler>().items = items.ToArray();
             gui.activeWeaponPanel.AddComponent<ActiveWeaponPanel>();
             gui.activeWeaponPanel.SetActive(false);
             gui.weaponsShade = Obj("WeaponsShade", bottom);
             gui.powerupStatusPanel = Obj("PowerupStatusPanel", topLeft);
             gui.powerupIndicators = Obj("PowerupIndicators", topLeft);
+            gui.powerupIndicators.transform.localPosition = new Vector3(-300, 330, 0);
+            PowerupIndicators indicators = gui.powerupIndicators.AddComponent<PowerupIndicators>();
+            indicators.hgap = 10;
+            indicators.indicatorPrefab = Engine.CreateAsset("PUIndicator", go =>
+            {
+                go.AddComponent<UISprite>();
+                go.AddComponent<TweenScale>().enabled = false;
+                PUIndicator indicator = go.AddComponent<PUIndicator>();
+                indicator.alpha = 1;
+                indicator.size = 60;
+            });
             gui.friendPanel = Obj("FriendPanel", center);
             gui.friendPanel.AddComponent<UIPanel>();
             gui.friendPanel.AddComponent<TweenPosition>().enabled = false;
@@ -254,22 +285,28 @@ namespace Player
             gui.friendPanel.SetActive(false);
 
             // Pause button and its dialog; the Save Me and gem dialogs.
-            GameObject pause = Button("PauseButton", topRight);
-            pause.layer = root.layer;
+            // Pause button and its dialog; the Save Me and gem dialogs (the paused game takes their taps on release).
+            GameObject pause = HudPlace(Button("PauseButton", topRight), 600, 350);
             PauseHandler pauseHandler = pause.AddComponent<PauseHandler>();
             GameObject pauseDialog = Obj("PauseDialog", center);
             pauseHandler.dialog = pauseDialog.AddComponent<GUIDialog>();
-            foreach (string name in new[] { "ResumeButton", "BackToMenuButton", "QuitButton", "SaveMeButton" })
-                Button(name, pauseDialog).layer = root.layer;
-            gui.soundButton = Button("SoundButton", pauseDialog).GetComponent<UIButton>();
+            string[] pauseButtons = { "ResumeButton", "BackToMenuButton", "QuitButton" };
+            for (int i = 0; i < pauseButtons.Length; i++)
+                HudPlace(Button(pauseButtons[i], pauseDialog), 0, 200 - 120 * i);
+            gui.soundButton = HudPlace(Button("SoundButton", pauseDialog), 0, -200).GetComponent<UIButton>();
             pauseDialog.SetActive(false);
             GameObject saveMe = Obj("SaveMeDialog", center);
             gui.saveMeDialog = saveMe.AddComponent<GUIDialog>();
             gui.saveMeBalanceLabel = Label("BalanceLabel", saveMe);
             gui.saveMeRemainingTimeSprite = Obj("RemainingTime", saveMe).AddComponent<UISprite>();
+            HudPlace(Button("SaveMeButton", saveMe), 0, 0);
             saveMe.SetActive(false);
             GameObject gems = Obj("BuyGemsDialog", center);
             gui.buyGemsDialog = gems.AddComponent<BuyGemsDialog>();
+            gui.buyGemsDialog.buyGemsButton = Button("BuyGemsButton", gems);
+            Button("CloseButton", gems);
+            gui.buyGemsDialog.label = Label("Label", gems);
+            gui.buyGemsDialog.priceText = Label("PriceText", gems);
             gems.SetActive(false);
             GameObject scoreError = Obj("ScoreSubmitErrorDialog", center);
             gui.scoreSubmitErrorDialog = scoreError.AddComponent<ScoreSubmitErrorDialog>();
@@ -285,6 +322,16 @@ namespace Player
             root.AddComponent<GUIObjects>().messageDialog = BuildMessageDialog(center);
 
             root.AddComponent<TutorialManager>().messages = GameTips(center);
+            root.transform.localScale = Vector3.one * (2f / 800);
+        }
+
+        /// <summary>A GUI-layer button at a spot of the 800-unit-high virtual screen, its collider a finger's size.</summary>
+        static GameObject HudPlace(GameObject button, float x, float y)
+        {
+            button.layer = LayerMask.NameToLayer("GUI");
+            button.transform.localPosition = new Vector3(x, y, 0);
+            button.GetComponent<BoxCollider>().size = new Vector3(140, 90, 1);
+            return button;
         }
 
         /// <summary>A weapon box: the sprites and count parts that Selectable switches.</summary>
@@ -292,7 +339,7 @@ namespace Player
         {
             GameObject go = Obj(name, parent);
             go.layer = LayerMask.NameToLayer("GUI");
-            go.AddComponent<BoxCollider>();
+            go.AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
             foreach (string part in new[] { "AvailableSprite", "UnavailableSprite", "SelectedBG", "AvailableBG", "UnavailableBG", "CountBG", "CountBG0" })
                 Obj(part, go).AddComponent<UISprite>().spriteName = weapon + "_box";
             Label("CountLabel", go);
@@ -393,38 +440,29 @@ namespace Player
 
             WeaponManager weaponManager = Object.FindObjectOfType(typeof(WeaponManager)) as WeaponManager;
             weaponManager.defaultWeapon = Resources.Load<GameObject>("SimpleShot1");
-            weaponManager.allWeaponsPrefabs = new[] { weaponManager.defaultWeapon };
+            weaponManager.allWeaponsPrefabs = new[] { weaponManager.defaultWeapon, Resources.Load<GameObject>("TimeBomb1") };
             weaponManager.bombRadiusPrefab = Engine.CreateAsset("BombRadius", null);
             weaponManager.smallBoom = Resources.Load<GameObject>("Detonator-Tiny");
-            weaponManager.crossHairPrefab = Engine.CreateAsset("CrossHair", go => go.AddComponent<CrossHair>());
-            weaponManager.interceptionTrailPrefab = Engine.CreateAsset("InterceptionTrail", null);
-            weaponManager.interceptionAttemptEffectPrefab = Engine.CreateAsset("InterceptionAttempt", null);
-
-            PUManager powerups = Object.FindObjectOfType(typeof(PUManager)) as PUManager;
-            GameObject pu = powerups.gameObject;
-            powerups.powerupPowerX2 = pu.AddComponent<PUPowerX2>();
-            powerups.powerupPowerX3 = pu.AddComponent<PUPowerX3>();
-            powerups.powerupCoinsX2 = pu.AddComponent<PUCoinsX2>();
-            powerups.powerupShield = pu.AddComponent<PUShield>();
-            powerups.powerupHealthBox = pu.AddComponent<PUHealthBox>();
-            powerups.powerupMonstrosity = pu.AddComponent<PUMonstrosity>();
-            powerups.powerupQuake = pu.AddComponent<PUQuake>();
-            powerups.powerupDarkness = pu.AddComponent<PUDarkness>();
-            powerups.powerupLimoMania = pu.AddComponent<PULimoMania>();
-            powerups.powerupCrowFlock = pu.AddComponent<PUCrowFlock>();
-            powerups.powerupFreeze = pu.AddComponent<PUFreeze>();
-            powerups.powerupShield.shieldPrefab = Engine.CreateAsset("ShieldEffect", go => go.AddComponent<Shield>());
-            powerups.powerupQuake.screenEffect = Engine.CreateAsset("QuakeDust", null);
-            powerups.powerupDarkness.screenEffect = Engine.CreateAsset("DarknessOverlay", go =>
+            // The crosshair shows in the GUI camera's view (its position is in that camera's units).
+            weaponManager.crossHairPrefab = Engine.CreateAsset("CrossHair", go =>
             {
-                go.AddComponent<UIStretch>();
-                go.AddComponent<TweenAlpha>().enabled = false;
+                go.layer = LayerMask.NameToLayer("GUI");
+                go.AddComponent<BoxCollider>().size = new Vector3(0.08f, 0.08f, 0.08f);
+                go.AddComponent<CrossHair>();
             });
-            powerups.powerupFreeze.carEffect = Engine.CreateAsset("IceEffect", null);
-            powerups.powerupMonstrosity.carEffect = Engine.CreateAsset("MonstrosityEffect", go => go.AddComponent<MeshFilter>());
-            powerups.powerupCrowFlock.screenEffect = Engine.CreateAsset("CrowFlock", null);
-            powerups.powerupLimoMania.screenEffect = Engine.CreateAsset("LimoMania", null);
-            powerups.powerupLimoMania.limoPrefabName = "GeneralCar18";
+            weaponManager.interceptionTrailPrefab = Engine.CreateAsset("InterceptionTrail", null);
+            weaponManager.interceptionAttemptEffectPrefab = Engine.CreateAsset("InterceptionAttempt", go => go.AddComponent<ParticleSystem>());
+
+            GestureManager gestures = Object.FindObjectOfType(typeof(GestureManager)) as GestureManager;
+            gestures.interceptionTouchMaxDuration = 0.3f;
+
+            CollectableManager collectables = Object.FindObjectOfType(typeof(CollectableManager)) as CollectableManager;
+            collectables.coinPrefab = Resources.Load<GameObject>("Coin1");
+            collectables.billsPrefab = Resources.Load<GameObject>("Coin2");
+            collectables.moneyBagPrefab = Resources.Load<GameObject>("Coin3");
+            (Object.FindObjectOfType(typeof(GameSettings)) as GameSettings).saveMeEnabled = true;
+
+            PowerUps(Object.FindObjectOfType(typeof(PUManager)) as PUManager);
 
             WaveManager waves = Object.FindObjectOfType(typeof(WaveManager)) as WaveManager;
             waves.supportedWaves = new List<Wave>
@@ -450,6 +488,77 @@ namespace Player
                 waves.wavesPerLevel[i] = new BossWaveConfig { waveType = BossWaveType.StopAttackWave, initialRound = 1, attackZones = zones.ToArray() };
             }
             waves.endOfStageExplosionEffect = Engine.CreateAsset("EndOfStageExplosion", null);
+        }
+
+        /// <summary>
+        /// One child a power-up, named as its inventory item (the manager and the gifts find them by name).
+        /// The tricks (bad ones) join the surprises from calculated level 4 and are sent to friends.
+        /// </summary>
+        static void PowerUps(PUManager powerups)
+        {
+            powerups.basePowerupDuration = 10;
+            powerups.minTimeBeforeFirstSurprise = 1;
+            powerups.minTimeBetweenSurprises = 5;
+            powerups.maxTimeBetweenSurprises = 60;
+            powerups.healthBoxPrefab = Resources.Load<GameObject>("HealthBox1");
+            powerups.surprisePrefab = Resources.Load<GameObject>("SurpriseBox1");
+            powerups.badSurprisePrefab = Resources.Load<GameObject>("BadSurpriseBox1");
+            T Pu<T>(string name, int price, bool bad = false) where T : PUObject
+            {
+                GameObject go = Obj(name, powerups.gameObject);
+                T pu = go.AddComponent<T>();
+                pu.thumbnail = Obj("Thumbnail", go).AddComponent<UISprite>();
+                pu.thumbnail.spriteName = name;
+                pu.displayName = "powerup_" + name.ToLowerInvariant();
+                pu.description = pu.displayName + "_desc";
+                pu.price = price;
+                pu.isBad = bad;
+                pu.minStage = bad ? 4 : 1;
+                pu.isSpawnable = name != "HealthBox";
+                pu.isSurprise = true;
+                pu.limitToOnePerStage = bad;
+                pu.durationBased = name != "HealthBox";
+                pu.lifetime = 10;
+                return pu;
+            }
+            AudioSource Sound(PUObject pu) => pu.gameObject.AddComponent<AudioSource>();
+            powerups.powerupShield = Pu<PUShield>("Shield", 100);
+            powerups.powerupShield.shieldPrefab = Engine.CreateAsset("ShieldEffect", go => go.AddComponent<Shield>());
+            powerups.powerupPowerX2 = Pu<PUPowerX2>("X2", 150);
+            powerups.powerupPowerX3 = Pu<PUPowerX3>("X3", 250);
+            powerups.powerupCoinsX2 = Pu<PUCoinsX2>("CoinsX2", 200);
+            Pu<PUMagnet>("Magnet", 250);
+            powerups.powerupHealthBox = Pu<PUHealthBox>("HealthBox", 0);
+            PUMonstrosity monstrosity = powerups.powerupMonstrosity = Pu<PUMonstrosity>("Monstrosity", 300);
+            monstrosity.activationSound = Sound(monstrosity);
+            monstrosity.tweenDuration = 1;
+            monstrosity.carEffect = Engine.CreateAsset("MonstrosityEffect", go =>
+            {
+                go.AddComponent<MeshFilter>();
+                go.AddComponent<ParticleAnimator>();
+            });
+            PUQuake quake = powerups.powerupQuake = Pu<PUQuake>("Quake", 50, true);
+            quake.activationSound = Sound(quake);
+            quake.intensity = 1;
+            quake.decay = 0.5f;
+            quake.screenEffect = Engine.CreateAsset("QuakeDust", go => go.AddComponent<ParticleSystem>());
+            PUDarkness darkness = powerups.powerupDarkness = Pu<PUDarkness>("Darkness", 60, true);
+            darkness.screenEffect = Engine.CreateAsset("DarknessOverlay", go =>
+            {
+                go.AddComponent<UIStretch>();
+                go.AddComponent<TweenAlpha>().enabled = false;
+            });
+            PULimoMania limo = powerups.powerupLimoMania = Pu<PULimoMania>("LimoMania", 80, true);
+            limo.activationSound = Sound(limo);
+            limo.requiresPreActivation = true;
+            limo.screenEffect = Engine.CreateAsset("LimoMania", null);
+            limo.limoPrefabName = "GeneralCar18";
+            PUCrowFlock crows = powerups.powerupCrowFlock = Pu<PUCrowFlock>("CrowFlock", 70, true);
+            crows.screenEffect = Engine.CreateAsset("CrowFlock", go => Obj("CrowFlockWild", go));
+            PUFreeze freeze = powerups.powerupFreeze = Pu<PUFreeze>("Freeze", 90, true);
+            freeze.activationSound = Sound(freeze);
+            freeze.carEffect = Engine.CreateAsset("IceEffect", null);
+            freeze.iceMaterial = new Material((Shader)null) { name = "Ice" };
         }
     }
 }

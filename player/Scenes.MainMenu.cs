@@ -70,13 +70,14 @@ namespace Player
             Manager<GameStaticConfigurator>(null, keep);
 
             Manager<GameDirector>();
+            // Before the player manager: at game stop the run is banked first, then PlayerInfoLoader saves it.
+            Manager<BalanceManager>();
             GameObject player = Obj("PlayerManager");
             player.AddComponent<PlayerController>();
             player.AddComponent<PlayerInfoLoader>();
             Manager<NetworkInterface>();
             Manager<PrefabsParent>();
             Manager<ProfileManager>();
-            Manager<BalanceManager>();
             Manager<RankManager>();
             Manager<InventoryManager>();
             Manager<TaskManager>();

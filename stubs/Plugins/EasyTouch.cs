@@ -146,11 +146,18 @@ public class EasyTouch : MonoBehaviour
         pickedObject = null;
     }
 
+    // Where the object shows on screen: through Camera.main, or the camera that draws its layer if Camera.main does not (GUI).
     static Vector2 ScreenPositionOf(GameObject go)
     {
-        if (Camera.main != null)
+        Camera cam = Camera.main;
+        if (cam == null || (cam.cullingMask & (1 << go.layer)) == 0)
         {
-            Vector3 p = Camera.main.WorldToScreenPoint(go.transform.position);
+            foreach (Camera c in Camera.allCameras)
+                if ((c.cullingMask & (1 << go.layer)) != 0) cam = c;
+        }
+        if (cam != null)
+        {
+            Vector3 p = cam.WorldToScreenPoint(go.transform.position);
             return new Vector2(p.x, p.y);
         }
         return new Vector2(Screen.width / 2f, Screen.height / 2f);

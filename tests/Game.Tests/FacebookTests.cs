@@ -37,7 +37,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ConnectLoadsTheProfileGivesTheGemsOnceAndLogoutOnStatsShowsConnectAgain()
+        public void ConnectChecksPermissionsGivesTheGemsOnceAndLogoutOnStatsShowsConnectAgain()
         {
             string dir = PlayerRun.NewDataDir();
             // Menu connect; on Stats log out (its button hides), connect again there and log out again.
@@ -63,7 +63,8 @@ namespace Game.Tests
         public void WeeklyRaceConnectsFromTheLeaderboardShowsTheFriendsAndRefreshes()
         {
             string dir = PlayerRun.NewDataDir();
-            // Not connected yet: the dialog offers to connect; then the table, contest and goals load.
+            // Not connected yet: the dialog offers to connect; then the table, contest and goals load, and a
+            // friend's row (the top one) opens the gift view, whose Back returns to the table.
             string output = PlayerRun.Run(Friends(dir), Boot + "click LeadersButton\nwait 1\nclick ConnectToFacebookButton\nwait 2\n"
                 + "click RefreshButton\nwait 2\nclick SendGiftsPanel\nwait 1\nclick BackButton\nwait 1", dir);
 
@@ -132,7 +133,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void IncomingGiftBecomesAMessageAndAQueuedGiftAndItsRequestIsDeleted()
+        public void IncomingGiftIsQueuedWithAMessageItsRequestDeletedAndItPlaysInTheNextRun()
         {
             string dir = PlayerRun.NewDataDir();
             string output = PlayerRun.Run(Friends(dir,
@@ -146,7 +147,16 @@ namespace Game.Tests
             string profile = Profile(dir);
             Assert.Contains(":type=Treat;from=20003;fromDisplayName=Ben;giftName=Shield;", profile);
             Assert.Contains("textKey=messages_surprise_received", profile);
-            Assert.DoesNotContain("Exception", output);
+
+            // Next start, not connected: 10 to 11 s into the drive Ben's treat shows and turns the shield on.
+            string run = PlayerRun.Run(Boot + "click TapToPlayButton\nwait 12\nclick ShieldEffect\ntap Car\nwait 14\n"
+                + "click FriendGoodImage\nclick FriendEvilImage\nclick ShieldEffect\nwait 40", dir);
+            Assert.Equal(1, Count(run, "no active object named ShieldEffect"));
+            Assert.Contains("no active object named FriendEvilImage", run);
+            Assert.DoesNotContain("no active object named FriendGoodImage", run);
+            Assert.Contains("[scene] GameOver", run);
+            Assert.DoesNotContain("giftName=Shield", Profile(dir));
+            Assert.DoesNotContain("Exception", output + run);
         }
     }
 }
