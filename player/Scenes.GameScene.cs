@@ -58,6 +58,7 @@ namespace Player
                 body.AddComponent<MeshRenderer>();
                 body.AddComponent<Animation>().AddClip(new AnimationClip(), "HitShake");
                 body.AddComponent<CarScaleController>();
+                body.AddComponent<IAmBodyMesh>();
             }
             car.car3dBody = models.transform.GetChild(0).gameObject;
 
@@ -302,15 +303,14 @@ namespace Player
             HudPlace(Button("SaveMeButton", saveMe), 0, 0);
             saveMe.SetActive(false);
             GameObject gems = Obj("BuyGemsDialog", center);
+            gems.AddComponent<GUIDialog>();
             gui.buyGemsDialog = gems.AddComponent<BuyGemsDialog>();
             gui.buyGemsDialog.buyGemsButton = Button("BuyGemsButton", gems);
             Button("CloseButton", gems);
             gui.buyGemsDialog.label = Label("Label", gems);
             gui.buyGemsDialog.priceText = Label("PriceText", gems);
             gems.SetActive(false);
-            GameObject scoreError = Obj("ScoreSubmitErrorDialog", center);
-            gui.scoreSubmitErrorDialog = scoreError.AddComponent<ScoreSubmitErrorDialog>();
-            scoreError.SetActive(false);
+            gui.scoreSubmitErrorDialog = BuildScoreSubmitErrorDialog(center);
 
             GameObject splash = Obj("Splash", center);
             gui.splashPanel = splash.AddComponent<UIPanel>();

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Game.Tests.PlayerRun;
 
 namespace Game.Tests
 {
@@ -12,13 +13,8 @@ namespace Game.Tests
         // The menu loads after 3 s and is ready 1 s later; the inbox opens by itself with the daily bonus.
         const string Boot = "wait 7\n";
 
-        static string Profile(string dir) =>
-            Utility.DecryptData(File.ReadAllText(Path.Combine(dir, "profile", "PRF")));
-
         static int Value(string profile, string key) =>
             int.Parse(Regex.Match(profile, ":" + key + "=(-?\\d+):").Groups[1].Value);
-
-        static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
 
         /// <summary>
         /// A friends file in the data folder: the player (20001, score 0) and two friends, Ana (20002, 1200) and

@@ -1,6 +1,6 @@
 using System.IO;
-using System.Text.RegularExpressions;
 using Xunit;
+using static Game.Tests.PlayerRun;
 
 namespace Game.Tests
 {
@@ -10,10 +10,6 @@ namespace Game.Tests
         // From the menu straight into the first stage (calculated level 1), or through the lobby's Go button.
         const string FromMenu = "wait 8\nclick TapToPlayButton\nwait 12\n";
         const string ThroughLobby = "wait 8\nclick TapToPlayButton\nwait 3\nclick GoButton\nwait 12\n";
-
-        static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
-
-        static string Prefs(string dir) => File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json"));
 
         [Fact]
         public void LoadingTheGameSceneBuildsTheWorldAndReachesGameReady()

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
-using System.Text.RegularExpressions;
 using Xunit;
+using static Game.Tests.PlayerRun;
 
 namespace Game.Tests
 {
@@ -10,13 +10,6 @@ namespace Game.Tests
     {
         // The menu loads after 3 s, the route package is ready 1 s later, the inbox opens by itself ~2 s after.
         const string Boot = "wait 7\n";
-
-        static string Profile(string dir) =>
-            Utility.DecryptData(File.ReadAllText(Path.Combine(dir, "profile", "PRF")));
-
-        static string Prefs(string dir) => File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json"));
-
-        static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
 
         [Fact]
         public void BootReachesReadyAndTapToPlayStartsLevelOne()

@@ -2,6 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
 
 namespace Game.Tests
 {
@@ -43,5 +47,41 @@ namespace Game.Tests
             if (!p.WaitForExit(120000)) p.Kill(true);
             return output + error.Result;
         }
+
+        /// <summary>
+        /// Runs the player while the profile server stand-in listens on a free port of this machine;
+        /// returns what each printed.
+        /// </summary>
+        public static (string player, string server) RunWithProfileServer(IDictionary<string, string> environment, string commands, string dataDir)
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
+            info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "ProfileServer.dll"));
+            info.ArgumentList.Add(port.ToString());
+            using Process server = Process.Start(info);
+            StringBuilder received = new StringBuilder();
+            server.OutputDataReceived += (s, e) => { lock (received) received.AppendLine(e.Data); };
+            server.BeginOutputReadLine();
+            try
+            {
+                string output = Run(environment, commands, dataDir, "--server", "http://127.0.0.1:" + port);
+                lock (received) return (output, received.ToString());
+            }
+            finally
+            {
+                server.Kill();
+            }
+        }
+
+        /// <summary>The saved profile, decoded as the game reads it.</summary>
+        public static string Profile(string dir) =>
+            Utility.DecryptData(File.ReadAllText(Path.Combine(dir, "profile", "PRF")));
+
+        public static string Prefs(string dir) => File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json"));
+
+        public static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
     }
 }

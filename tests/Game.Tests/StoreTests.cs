@@ -1,11 +1,7 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Text.RegularExpressions;
 using Xunit;
+using static Game.Tests.PlayerRun;
 
 namespace Game.Tests
 {
@@ -14,13 +10,6 @@ namespace Game.Tests
     {
         // The menu loads after 3 s and is ready 1 s later; the inbox opens by itself with the daily bonus.
         const string Boot = "wait 7\n";
-
-        static string Profile(string dir) =>
-            Utility.DecryptData(File.ReadAllText(Path.Combine(dir, "profile", "PRF")));
-
-        static string Prefs(string dir) => File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json"));
-
-        static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
 
         /// <summary>A data folder whose PlayerPrefs hold the given settings (GameSettings' keys).</summary>
         static string DirWithPrefs(string ints, string floats, string strings)
@@ -82,37 +71,11 @@ namespace Game.Tests
 
         // ---------------------------------------------------------------- J30 stats and rename
 
-        /// <summary>Runs the profile server stand-in on a free port while the player runs; returns both outputs.</summary>
-        static (string player, string server) RunWithProfileServer(string commands, string dir)
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            string root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", ".."));
-            var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
-            info.ArgumentList.Add(Path.Combine(root, "stubs", "ProfileServer", "bin", "Debug", "net10.0", "ProfileServer.dll"));
-            info.ArgumentList.Add(port.ToString());
-            using Process server = Process.Start(info);
-            StringBuilder received = new StringBuilder();
-            server.OutputDataReceived += (s, e) => { lock (received) received.AppendLine(e.Data); };
-            server.BeginOutputReadLine();
-            try
-            {
-                string output = PlayerRun.Run(commands, dir, "--server", "http://127.0.0.1:" + port);
-                lock (received) return (output, received.ToString());
-            }
-            finally
-            {
-                server.Kill();
-            }
-        }
-
         [Fact]
         public void StatsRenameIsSavedAndPostedToTheProfileServer()
         {
             string dir = PlayerRun.NewDataDir();
-            var (output, server) = RunWithProfileServer(Boot + "click StatsButton\nwait 2\n" +
+            var (output, server) = RunWithProfileServer(null, Boot + "click StatsButton\nwait 2\n" +
                 "click FacebookButton\nwait 3\ntype PlayerName Road Hero\nclick BackButton\nwait 3", dir);
 
             Assert.Contains("[scene] StatsScene", output);
@@ -129,7 +92,7 @@ namespace Game.Tests
         {
             string dir = PlayerRun.NewDataDir();
             // Logged out, the name input is hidden; logged in, an emptied name is ignored.
-            var (output, server) = RunWithProfileServer(Boot + "click StatsButton\nwait 2\ntype PlayerName Nobody\n" +
+            var (output, server) = RunWithProfileServer(null, Boot + "click StatsButton\nwait 2\ntype PlayerName Nobody\n" +
                 "click FacebookButton\nwait 3\ntype PlayerName\nkey Escape\nwait 3", dir);
 
             Assert.Contains("no active object named PlayerName", output);
