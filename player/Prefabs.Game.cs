@@ -89,6 +89,7 @@ namespace Player
             bomb.defaultExplosionPower = 40;
             bomb.defaultBurnDuration = 1;
             bomb.isSpecialAttack = true;
+            bomb.defaultPackageAmount = 1;
         }
 
         /// <summary>A pick-up: on the Collectables layer, tagged for the touch and the car, expiring when left.</summary>

@@ -554,7 +554,7 @@ namespace Player
             limo.screenEffect = Engine.CreateAsset("LimoMania", null);
             limo.limoPrefabName = "GeneralCar18";
             PUCrowFlock crows = powerups.powerupCrowFlock = Pu<PUCrowFlock>("CrowFlock", 70, true);
-            crows.screenEffect = Engine.CreateAsset("CrowFlock", go => Obj("CrowFlockWild", go));
+            crows.screenEffect = Engine.CreateAsset("CrowFlock", go => Obj("CrowFlockWild", go).AddComponent<CrowFlock>());
             PUFreeze freeze = powerups.powerupFreeze = Pu<PUFreeze>("Freeze", 90, true);
             freeze.activationSound = Sound(freeze);
             freeze.carEffect = Engine.CreateAsset("IceEffect", null);
