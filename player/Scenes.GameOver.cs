@@ -10,7 +10,7 @@ namespace Player
     {
         static void GameOver()
         {
-            GameObject anchor = AfterRunUI();
+            GameObject anchor = Anchor(NewUIRoot());
             anchor.transform.parent.gameObject.AddComponent<GUIObjects>().messageDialog = BuildMessageDialog(anchor);
             LeaderboardDialog leaderboard = BuildLeaderboardDialog(anchor);
 
@@ -66,19 +66,6 @@ namespace Player
             over.dayCompletedDialog = DayDialog(screen);
             over.newRankDialog = RankDialog(screen);
             handler.userMessagesDialog = BuildInbox(screen);
-        }
-
-        /// <summary>A UI root with its NGUI camera and an anchor panel; returns the anchor.</summary>
-        static GameObject AfterRunUI()
-        {
-            GameObject ui = Obj("UI Root");
-            ui.AddComponent<UIRoot>();
-            GameObject cam = Obj("Camera", ui);
-            cam.AddComponent<Camera>();
-            cam.AddComponent<UICamera>();
-            GameObject anchor = Obj("Anchor", ui);
-            anchor.AddComponent<UIPanel>();
-            return anchor;
         }
 
         /// <summary>A hidden dialog with a "CloseDialog" button and the sound its OnEnable plays.</summary>
@@ -167,7 +154,7 @@ namespace Player
 
         static void BonusScene()
         {
-            GameObject anchor = AfterRunUI();
+            GameObject anchor = Anchor(NewUIRoot());
             GameObject screen = Obj("BonusScreen", anchor);
             BonusHandler handler = screen.AddComponent<BonusHandler>();
             Button("TapToSpinButton", screen);

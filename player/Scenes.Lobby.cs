@@ -12,7 +12,7 @@ namespace Player
 
         static void LobbyScene()
         {
-            GameObject lobby = Obj("Lobby", MainCameraUIRoot());
+            GameObject lobby = Obj("Lobby", NewUIRoot(true));
             LobbyHandler handler = lobby.AddComponent<LobbyHandler>();
 
             GameObject scroll = Obj("PUPanel", lobby);
@@ -43,13 +43,7 @@ namespace Player
 
             handler.notEnoughCoinsDialog = NotEnoughCoinsDialog(lobby);
             Button("OkButton", handler.notEnoughCoinsDialog.gameObject, "general_ok");
-            UserMessagesDialog inbox = Dialog<UserMessagesDialog>("UserMessagesDialog", lobby);
-            GameObject list = Obj("List", inbox.gameObject);
-            list.AddComponent<UIGrid>();
-            inbox.listView = list.AddComponent<UserMessagesListView>();
-            inbox.listView.maxEntries = 20;
-            inbox.listView.entryPrefab = Engine.CreateAsset("UserMessageEntry", BuildMessageEntry);
-            handler.userMessagesDialog = inbox;
+            handler.userMessagesDialog = BuildInbox(lobby);
 
             // The 3D preview: the chosen site's model goes into SiteContainer, the chosen car is painted in CarContainer/Car.
             handler.camera3D = PreviewCamera("Camera3D");
@@ -62,7 +56,7 @@ namespace Player
 
         static void SiteScene()
         {
-            GameObject root = MainCameraUIRoot();
+            GameObject root = NewUIRoot(true);
             GameObject go = Obj("SiteSelection", root);
             SiteSelection handler = go.AddComponent<SiteSelection>();
             SelectionControls(handler, root, go);
@@ -102,7 +96,7 @@ namespace Player
 
         static void CarSelectionScene()
         {
-            GameObject root = MainCameraUIRoot();
+            GameObject root = NewUIRoot(true);
             GameObject go = Obj("CarSelection");
             go.layer = PreviewLayer;
             CarSelection handler = go.AddComponent<CarSelection>();
@@ -144,18 +138,6 @@ namespace Player
         }
 
         // ---------------------------------------------------------------- shared pieces
-
-        /// <summary>A UI root whose camera is the main camera (EasyTouch picks with it).</summary>
-        static GameObject MainCameraUIRoot()
-        {
-            GameObject root = Obj("UI Root");
-            root.AddComponent<UIRoot>();
-            GameObject cam = Obj("Camera", root);
-            cam.tag = "MainCamera";
-            cam.AddComponent<Camera>();
-            cam.AddComponent<UICamera>();
-            return root;
-        }
 
         static Camera PreviewCamera(string name)
         {

@@ -236,13 +236,8 @@ namespace Player
 
         static void MenuUI()
         {
-            GameObject root = Obj("UI Root");
-            root.AddComponent<UIRoot>();
-            GameObject uiCam = Obj("Camera", root);
-            uiCam.AddComponent<Camera>();
-            uiCam.AddComponent<UICamera>();
-            GameObject anchor = Obj("Anchor", root);
-            anchor.AddComponent<UIPanel>();
+            GameObject root = NewUIRoot();
+            GameObject anchor = Anchor(root);
 
             MessageDialog messageDialog = BuildMessageDialog(anchor);
             root.AddComponent<GUIObjects>().messageDialog = messageDialog;
@@ -290,12 +285,7 @@ namespace Player
 
             InfoDialog info = Dialog<InfoDialog>("InfoDialog", menu);
             info.versionLabel = Label("VersionLabel", info.gameObject);
-            UserMessagesDialog inbox = Dialog<UserMessagesDialog>("UserMessagesDialog", menu);
-            GameObject list = Obj("List", inbox.gameObject);
-            list.AddComponent<UIGrid>();
-            inbox.listView = list.AddComponent<UserMessagesListView>();
-            inbox.listView.maxEntries = 20;
-            inbox.listView.entryPrefab = Engine.CreateAsset("UserMessageEntry", BuildMessageEntry);
+            UserMessagesDialog inbox = BuildInbox(menu);
 
             ClickHandler click = menu.AddComponent<ClickHandler>();
             click.tapToPlayButton = tapToPlay;

@@ -125,14 +125,8 @@ namespace Player
         /// anchor panel; returns the anchor.</summary>
         static GameObject ScreenUI()
         {
-            GameObject root = Obj("UI Root");
-            root.AddComponent<UIRoot>();
-            GameObject cam = Obj("Camera", root);
-            cam.tag = "MainCamera";
-            cam.AddComponent<Camera>();
-            cam.AddComponent<UICamera>();
-            GameObject anchor = Obj("Anchor", root);
-            anchor.AddComponent<UIPanel>();
+            GameObject root = NewUIRoot(true);
+            GameObject anchor = Anchor(root);
             root.AddComponent<GUIObjects>().messageDialog = BuildMessageDialog(anchor);
             return anchor;
         }

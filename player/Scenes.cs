@@ -39,6 +39,26 @@ namespace Player
             return go;
         }
 
+        /// <summary>A UI root with its NGUI camera (the main camera where EasyTouch picks with it).</summary>
+        static GameObject NewUIRoot(bool mainCamera = false)
+        {
+            GameObject root = Obj("UI Root");
+            root.AddComponent<UIRoot>();
+            GameObject cam = Obj("Camera", root);
+            if (mainCamera) cam.tag = "MainCamera";
+            cam.AddComponent<Camera>();
+            cam.AddComponent<UICamera>();
+            return root;
+        }
+
+        /// <summary>The anchor panel under a UI root that a screen's widgets go in.</summary>
+        static GameObject Anchor(GameObject root)
+        {
+            GameObject anchor = Obj("Anchor", root);
+            anchor.AddComponent<UIPanel>();
+            return anchor;
+        }
+
         static void StartupScene()
         {
             StartupHandler handler = Obj("StartupHandler").AddComponent<StartupHandler>();

@@ -108,12 +108,8 @@ namespace Game.Tests
         [Fact]
         public void GiftTheCoinsDoNotCoverIsKeptAndTheLeaderboardReopensWithItAtTheMenu()
         {
-            string dir = PlayerRun.NewDataDir();
             // A clear-text profile (debug switches) with no coins.
-            File.WriteAllText(Path.Combine(dir, "debug"), "cleartextprfread\ncleartextprfwrite\n");
-            Directory.CreateDirectory(Path.Combine(dir, "profile"));
-            string template = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "PRF.txt"));
-            File.WriteAllText(Path.Combine(dir, "profile", "PRF"), template.Replace(":coins=500:", ":coins=0:"));
+            string dir = DataDir(ClearText, t => t.Replace(":coins=500:", ":coins=0:"));
 
             // Not enough coins: the gift is parked; to the store and back, the menu reopens the gift view.
             string output = PlayerRun.Run(Friends(dir), Boot + "click FacebookButton\nwait 1\nclick LeadersButton\nwait 1\n"

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Xunit;
+using static Game.Tests.PlayerRun;
 
 namespace Game.Tests
 {
@@ -11,21 +12,9 @@ namespace Game.Tests
         const string ToLobby = "wait 7\nclick TapToPlayButton\nwait 2\n";
 
         /// <summary>A data dir with a clear-text profile (debug switches) on level 2, holding the given coins.</summary>
-        static string Level2DataDir(int coins = 500)
-        {
-            string dir = PlayerRun.NewDataDir();
-            File.WriteAllText(Path.Combine(dir, "debug"), "cleartextprfread\ncleartextprfwrite\n");
-            Directory.CreateDirectory(Path.Combine(dir, "profile"));
-            string template = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "PRF.txt"));
-            File.WriteAllText(Path.Combine(dir, "profile", "PRF"), template
-                .Replace("taskId=1101;state=NEW", "taskId=1101;state=ACHIEVED")
+        static string Level2DataDir(int coins = 500) =>
+            DataDir(ClearText, t => t.Replace("taskId=1101;state=NEW", "taskId=1101;state=ACHIEVED")
                 .Replace(":coins=500:", ":coins=" + coins + ":"));
-            return dir;
-        }
-
-        static string Profile(string dir) => File.ReadAllText(Path.Combine(dir, "profile", "PRF"));
-
-        static string Prefs(string dir) => File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json"));
 
         [Fact]
         public void LobbyUpgradesWithItsCoinsThenRefusesABombItCannotPay()

@@ -30,13 +30,8 @@ namespace Game.Tests
         [Fact]
         public void TapToPlayAfterTheFirstLevelGoesToTheLobby()
         {
-            string dir = PlayerRun.NewDataDir();
             // A clear-text profile (debug switches) whose first task is done: the player is on level 2.
-            File.WriteAllText(Path.Combine(dir, "debug"), "cleartextprfread\ncleartextprfwrite\n");
-            Directory.CreateDirectory(Path.Combine(dir, "profile"));
-            string template = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "PRF.txt"));
-            File.WriteAllText(Path.Combine(dir, "profile", "PRF"),
-                template.Replace("taskId=1101;state=NEW", "taskId=1101;state=ACHIEVED"));
+            string dir = DataDir(ClearText, t => t.Replace("taskId=1101;state=NEW", "taskId=1101;state=ACHIEVED"));
 
             string output = PlayerRun.Run(Boot + "click TapToPlayButton\nwait 2", dir);
 

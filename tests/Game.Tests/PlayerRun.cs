@@ -76,9 +76,31 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>The saved profile, decoded as the game reads it.</summary>
-        public static string Profile(string dir) =>
-            Utility.DecryptData(File.ReadAllText(Path.Combine(dir, "profile", "PRF")));
+        /// <summary>The debug switches that make the game read and write its profile as clear text.</summary>
+        public const string ClearText = "cleartextprfread\ncleartextprfwrite\n";
+
+        /// <summary>
+        /// A data folder as an earlier start left it: the debug file, if any, and the profile template
+        /// changed by edit (encoded unless the switches ask for clear text).
+        /// </summary>
+        public static string DataDir(string debug = null, Func<string, string> edit = null)
+        {
+            string dir = NewDataDir();
+            if (debug != null) File.WriteAllText(Path.Combine(dir, "debug"), debug);
+            if (edit == null) return dir;
+            string profile = edit(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "PRF.txt")));
+            Directory.CreateDirectory(Path.Combine(dir, "profile"));
+            File.WriteAllText(Path.Combine(dir, "profile", "PRF"),
+                debug != null && debug.Contains("cleartextprfwrite") ? profile : Utility.EncryptData(profile));
+            return dir;
+        }
+
+        /// <summary>The saved profile as the game reads it.</summary>
+        public static string Profile(string dir)
+        {
+            string text = File.ReadAllText(Path.Combine(dir, "profile", "PRF"));
+            return text.StartsWith("prf_version") ? text : Utility.DecryptData(text);
+        }
 
         public static string Prefs(string dir) => File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json"));
 

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Game.Tests.PlayerRun;
 
 namespace Game.Tests
 {
@@ -13,14 +14,7 @@ namespace Game.Tests
         const string Quit = "tap PauseButton\nwait 1\ntap QuitButton\n";
 
         // A clear-text profile (debug switches), so the test can read what the game saved.
-        static string DataDir(string debug = "")
-        {
-            string dir = PlayerRun.NewDataDir();
-            File.WriteAllText(Path.Combine(dir, "debug"), "cleartextprfread\ncleartextprfwrite\n" + debug);
-            return dir;
-        }
-
-        static string Profile(string dir) => File.ReadAllText(Path.Combine(dir, "profile", "PRF"));
+        static string DataDir(string debug = "") => PlayerRun.DataDir(ClearText + debug);
 
         static int Stat(string output, string name) => int.Parse(Regex.Match(output, "GA design: " + Regex.Escape(name) + " = (-?\\d+)").Groups[1].Value);
 
