@@ -27,16 +27,16 @@ namespace Player
         /// <summary>Pool entries that are only parked and handed out here (their behaviour belongs to later jobs).</summary>
         static readonly string[] Plain =
         {
-            "Airplane01", "AirBomb", "BulletProjectile", "SniperProjectile", "MissleProjectile", "RoofShooter1",
+            "Airplane01", "AirBomb", "BulletProjectile", "SniperProjectile",
             "Landmine1", "TNTCrate1", "RoadBlast", "AirStrike", "Missile", "TimeBomb2", "Fire1",
-            "Detonator-Tiny", "Detonator-Sparks", "Detonator-TinyBullet", "Detonator-Insanity", "Detonator-Mega", "Detonator-Chunks",
+            "Detonator-Tiny", "Detonator-Sparks", "Detonator-Insanity", "Detonator-Mega", "Detonator-Chunks",
             "Detonator-Carhit", "Detonator-Multi", "SmallCarHitEffect", "2xCombo", "3xCombo", "4xCombo", "SuperCombo",
         };
 
         static partial void RegisterGame()
         {
             foreach (string name in Plain) Resources.RegisterPrefab(name, go => go.AddComponent<Poolable>());
-            foreach (string name in Scenery) Resources.RegisterPrefab(name, BuildScenery);
+            foreach (string name in Scenery) Resources.RegisterPrefab(name, name.StartsWith("RealTree") ? BuildScenery : BuildBuilding);
             foreach (string name in Landmarks) Resources.RegisterPrefab("Lndmrk-" + name, BuildScenery);
             Resources.RegisterPrefab("SimpleShot1", BuildShot);
             Resources.RegisterPrefab("TimeBomb1", BuildTimeBomb);
@@ -52,6 +52,14 @@ namespace Player
             foreach (string name in new[] { "Thrower1", "Thrower2" }) Resources.RegisterPrefab(name, BuildThrower);
             foreach (string name in new[] { "Dynamite", "Grenade" }) Resources.RegisterPrefab(name, BuildThrownObject);
             Resources.RegisterPrefab("BarrelStack01", BuildBarrels);
+            Resources.RegisterPrefab("RoofShooter1", BuildRoofShooter);
+            Resources.RegisterPrefab("MissleProjectile", BuildMissile);
+            Resources.RegisterPrefab("Detonator-TinyBullet", go =>
+            {
+                go.AddComponent<Poolable>();
+                go.AddComponent<Detonator>();
+                go.AddComponent<DetonatorSound>();
+            });
             Resources.RegisterPrefab("MapTile", BuildMapTile);
             Resources.RegisterPrefab("RoadPiece", BuildRoadPiece);
             Resources.RegisterPrefab("TrafficLight", BuildTrafficLight);
@@ -257,6 +265,65 @@ namespace Player
             go.AddComponent<MeshRenderer>();
             go.AddComponent<BoxCollider>().size = new Vector3(40, 60, 40);
             go.AddComponent<Poolable>();
+        }
+
+        /// <summary>A building: its roof (a collider on the Roads layer, which the shooter's sight lines meet) may carry a shooter.</summary>
+        static void BuildBuilding(GameObject go)
+        {
+            BuildScenery(go);
+            RoofShooterContainer roof = go.AddComponent<RoofShooterContainer>();
+            roof.shooterPrefab = Resources.Load<GameObject>("RoofShooter1");
+            roof.buildingRenderer = go.GetComponent<MeshRenderer>();
+            roof.buildingCollider = Child(go, "Roof", c =>
+            {
+                c.layer = LayerMask.NameToLayer("Roads");
+                BoxCollider box = c.AddComponent<BoxCollider>();
+                box.center = new Vector3(0, 30, 0);
+                box.size = new Vector3(40, 60, 40);
+            });
+        }
+
+        /// <summary>
+        /// A shooter on a roof: the gun turns, the barrel aims and fires missiles at the car while it sees it.
+        /// It joins the game from calculated level 10.
+        /// </summary>
+        static void BuildRoofShooter(GameObject go)
+        {
+            go.layer = LayerMask.NameToLayer("Enemies");
+            go.tag = "roof_shooter";
+            go.AddComponent<Poolable>().notGroundObject = true;
+            go.AddComponent<BoxCollider>().size = new Vector3(8, 12, 8);
+            go.AddComponent<CoinAwarding>();
+            RoofShooter shooter = go.AddComponent<RoofShooter>();
+            shooter.initialLevel = 10;
+            shooter.baseMaxHealth = 10;
+            shooter.baseDamagePercent = 10;
+            shooter.healthBar = HealthBar(go);
+            shooter.dude = Child(go, "Dude", c => c.AddComponent<MeshRenderer>());
+            shooter.gun = Child(go, "Gun");
+            shooter.barrel = Child(shooter.gun, "Barrel");
+            shooter.lazerOrigin = shooter.rayOrigin = Child(shooter.barrel, "Muzzle");
+            shooter.barrel.transform.localPosition = new Vector3(0, 10, 0);
+            Shooter gun = go.AddComponent<Shooter>();
+            gun.projectileName = "MissleProjectile";
+            gun.projectileSpeed = 150;
+            gun.BarrelPosition = shooter.rayOrigin.transform;
+        }
+
+        /// <summary>A missile: it flies at the car and hurts it on touch; a tap on it shoots it down for its coins.</summary>
+        static void BuildMissile(GameObject go)
+        {
+            go.layer = LayerMask.NameToLayer("Enemies");
+            go.tag = "enemymissle";
+            go.AddComponent<Poolable>().notGroundObject = true;
+            go.AddComponent<SphereCollider>().radius = 4;
+            go.AddComponent<AudioSource>();
+            go.AddComponent<CoinAwarding>().award = 2;
+            Child(go, "Body", c => c.AddComponent<MeshRenderer>());
+            Projectile missile = go.AddComponent<Projectile>();
+            missile.ShootSounds = new[] { new AudioClip() };
+            missile.damagePercent = 10;
+            missile.accelerate = true;
         }
 
         /// <summary>A traffic light across the road: its lamps, the countdown label spot and the stop trigger.</summary>

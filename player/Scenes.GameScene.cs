@@ -31,11 +31,14 @@ namespace Player
             angler.AddComponent<Animation>();
             GameObject carGo = Obj("Car", angler);
             carGo.layer = LayerMask.NameToLayer("PerspectiveCar");
+            carGo.tag = "main_car_model";
             carGo.AddComponent<Animation>();
             carGo.AddComponent<Chasable>();
             carGo.AddComponent<CarSkin>().damageMaterial = new Material((Shader)null);
             BoxCollider box = carGo.AddComponent<BoxCollider>();
-            box.size = new Vector3(12, 10, 24);
+            // The body stands on the road (its pivot at the wheels); shooters aim 12 units above the pivot.
+            box.center = new Vector3(0, 8, 0);
+            box.size = new Vector3(12, 16, 24);
             box.isTrigger = true;
             carGo.AddComponent<Rigidbody>().isKinematic = true;
             Car car = carGo.AddComponent<Car>();
@@ -198,11 +201,11 @@ namespace Player
             gui.shortMessagePrefab = Engine.CreateAsset("ShortMessage", go => go.AddComponent<UILabel>());
             gui.puAwardPrefab = Engine.CreateAsset("PUAward", go => go.AddComponent<UISprite>()).GetComponent<UISprite>();
             gui.preGameSlider = Obj("PreGameSlider", center).AddComponent<UISlider>();
-            GameObject labels = Obj("Combos", center);
-            gui.comboLabel2 = Obj("ComboLabel2", labels);
-            gui.comboLabel3 = Obj("ComboLabel3", labels);
-            gui.comboLabel4 = Obj("ComboLabel4", labels);
-            gui.comboLabelSuper = Obj("ComboLabelSuper", labels);
+            // The combo labels are taken from the pool by these prefabs' names.
+            gui.comboLabel2 = Resources.Load<GameObject>("2xCombo");
+            gui.comboLabel3 = Resources.Load<GameObject>("3xCombo");
+            gui.comboLabel4 = Resources.Load<GameObject>("4xCombo");
+            gui.comboLabelSuper = Resources.Load<GameObject>("SuperCombo");
 
             // The ambush controls: one rotation button a zone and the warning signs over attack points.
             gui.cameraControlPanel = Obj("CameraControlPanel", center);
