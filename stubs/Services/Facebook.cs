@@ -113,15 +113,6 @@ public static class FB
     public static string UserId { get { return loggedIn ? me.Id : ""; } }
     public static string AppId { get { return Load() ? appId : ""; } }
 
-    // Stand-in only, for tests: logs out, forgets what the game posted and rereads the friends file on the next Init.
-    public static void Reset()
-    {
-        IsInitialized = false;
-        loggedIn = false;
-        granted.Clear();
-        loadedFile = null;
-    }
-
     public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null, string authResponse = null)
     {
         if (!Load()) return;

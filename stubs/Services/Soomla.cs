@@ -134,14 +134,6 @@ namespace Soomla
             Engine.Post(() => Events.RestoreTransactions(true));
         }
 
-        // Stand-in only, for tests: forgets the assets, the balances and the approval switch.
-        public static void Reset()
-        {
-            Assets = null;
-            TestApprovesPurchases = false;
-            StoreInventory.Balances.Clear();
-        }
-
         internal static PurchasableVirtualItem Find(string itemId)
         {
             if (Assets != null)

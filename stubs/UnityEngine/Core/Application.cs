@@ -76,15 +76,6 @@ namespace UnityEngine
             now += dt;
         }
 
-        internal static void Reset()
-        {
-            now = fixedNow = real = levelStart = 0;
-            dt = 0f;
-            inFixed = false;
-            timeScale = 1f;
-            fixedDeltaTime = 0.02f;
-            frameCount = 0;
-        }
     }
 
     public static class Debug
@@ -136,12 +127,6 @@ namespace UnityEngine
                 }
                 return store;
             }
-        }
-
-        internal static void Reset()
-        {
-            store = null;
-            loadedFrom = null;
         }
 
         public static void Save()
@@ -221,13 +206,6 @@ namespace UnityEngine
         {
             prefabs[path] = build;
             built.Remove(path);
-        }
-
-        internal static void Reset()
-        {
-            prefabs.Clear();
-            built.Clear();
-            loaded.Clear();
         }
 
         public static Object Load(string path) => Load(path, typeof(Object));
@@ -317,14 +295,6 @@ namespace UnityEngine
             fullScreen = fullscreen;
         }
 
-        internal static void Reset()
-        {
-            width = 800;
-            height = 480;
-            dpi = 160f;
-            orientation = ScreenOrientation.LandscapeLeft;
-            sleepTimeout = SleepTimeout.SystemSetting;
-        }
     }
 
     public static class SleepTimeout

@@ -73,15 +73,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void Reset()
-        {
-            held.Clear(); down.Clear(); up.Clear(); queued.Clear();
-            mouseHeld = mouseWasHeld = mouseQueued = false;
-            mousePosition = Vector3.zero;
-            touchList = new Touch[0];
-            queuedTouches = null;
-        }
-
         public static bool GetKey(KeyCode key) => key == KeyCode.Mouse0 ? mouseHeld : held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => key == KeyCode.Mouse0 ? mouseHeld && !mouseWasHeld : down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => key == KeyCode.Mouse0 ? !mouseHeld && mouseWasHeld : up.Contains(key);

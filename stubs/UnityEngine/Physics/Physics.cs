@@ -134,14 +134,6 @@ namespace UnityEngine
         public static void IgnoreLayerCollision(int a, int b, bool ignore = true) { ignoredLayers[a, b] = ignoredLayers[b, a] = ignore; }
         public static bool GetIgnoreLayerCollision(int a, int b) => ignoredLayers[a, b];
 
-        internal static void Reset()
-        {
-            touching.Clear();
-            ignored.Clear();
-            Array.Clear(ignoredLayers, 0, ignoredLayers.Length);
-            gravity = new Vector3(0, -9.81f, 0);
-        }
-
         static bool Overlap(Collider a, Collider b, out Vector3 normal, out Vector3 point, out float depth)
         {
             normal = Vector3.up; point = Vector3.zero; depth = 0f;
