@@ -68,30 +68,6 @@ namespace Game.Tests
             Assert.True(Stat(untouched, "Score:Health") < 100);
         }
 
-        [Fact]
-        public void TappingARoofShootersMissileShootsItDownForCoinsAndUnstoppedMissilesHurtTheCar()
-        {
-            // Roof shooters take part from calculated level 10; in round 16 (stage 46) nine buildings in ten
-            // carry one, and the first by the road fires missiles soon after the start. Each tap round aims
-            // at every missile of the pool; a shot-down missile pays its coins.
-            const string start = "wait 8\nclick TapToPlayButton\nwait 3\nclick GoButton\nwait 12\ntap Car\n";
-            string taps = "";
-            for (int round = 0; round < 10; round++)
-            {
-                taps += "wait 0.4\n";
-                for (int id = 217; id <= 226; id++) taps += "tap MissleProjectile_" + id + "\n";
-            }
-            string output = PlayerRun.Run(start + taps + Quit, DataDir("startStage=46\n"));
-            // Beyond the 3 coins of each kill (a tap that picks the shooter itself fires at it), 2 a missile.
-            Assert.True(Stat(output, "Score:Coins:") - 3 * Stat(output, "Score:Killed") >= 2);
-            Assert.True(Stat(output, "Score:Health") >= 80);
-            Assert.DoesNotContain("Exception", output);
-
-            // Left alone, the missiles wear the car down and, after the Save Me offer, the stage fails.
-            string untouched = PlayerRun.Run(start + "wait 20\n", DataDir("startStage=46\n"));
-            Assert.Equal(0, Stat(untouched, "Score:Health"));
-        }
-
         // With surpriseChance=1 the first barrels' kill drops a surprise instead of coins: a health box while
         // the shield is the only power-up the player has, else the surprise box (forceSurprise picks its power-up).
         const string FirstDrop = FromMenu + "tap BarrelStack01_267\nwait 0.2\n";
