@@ -536,11 +536,12 @@ public class GameDirector : TASingleton<GameDirector>
 		
 		if(level == 2)
 		{
-			// In the game scene, GameNotReady triggers a full restart, while ServerReady and
-			// GameRestart start play; other states leave the game alone.
+			// In the game scene, GameNotReady and an ended game (GameOver) trigger a full restart,
+			// while ServerReady and GameRestart start play; other states leave the game alone.
 			switch(curstate)
 			{
 			case GameState.GameNotReady:
+			case GameState.GameOver:
 				On_GameRestart();
 				break;
 			case GameState.ServerReady:

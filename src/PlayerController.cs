@@ -1233,7 +1233,7 @@ public class PlayerController : TASingleton<PlayerController> {
             if (TASingleton<DebugManager>.Instance.startStage >=1)
             {
                 int level = TASingleton<LevelManager>.Instance.GetLevelForStage(TASingleton<DebugManager>.Instance.startStage);
-                sourceTask.setState(sourceTask.GetLevel() >= level ? TaskState.ACHIEVED : TaskState.NEW);
+                sourceTask.setState(sourceTask.GetLevel() < level ? TaskState.ACHIEVED : TaskState.NEW);
             }
 
             TASingleton<TaskManager>.Instance.AddTask(sourceTask);
