@@ -119,7 +119,7 @@ namespace Player
             handler.camera3D = PreviewCamera("Camera3D");
             handler.topmostCamera = PreviewCamera("TopmostCamera");
             handler.okButton = Place(Button("OkButton", root, "general_ok"), 0, -200);
-            handler.unlockButton = Place(Button("UnlockButton", root, "cars_unlock"), 0, -200);
+            handler.unlockButton = Place(Button("UnlockButton", root, "lobbyscene_unlock_now"), 0, -200);
             Label("PriceText", handler.unlockButton);
             Obj("CoinsIcon", handler.unlockButton).AddComponent<UISprite>();
             Obj("GemsIcon", handler.unlockButton).AddComponent<UISprite>();

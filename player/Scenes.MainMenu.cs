@@ -253,7 +253,8 @@ namespace Player
                 "EmailBYW", "BuyCoins", "ShopButton", "FacebookButton", "NoAdsButton" })
                 buttons.Add(Button(name, menu));
             GameObject soundButton = Button("SoundButton", menu, "mainmenu_sound_on");
-            GameObject langButton = Button("LangButton", menu, "English");
+            GameObject langButton = Button("LangButton", menu);
+            Label("Label", langButton); // no key: ClickHandler writes the current language's own name here
             GameObject langPanel = Obj("LangPanel", menu);
             foreach (string name in new[] { "EnglishButton", "FrenchButton", "SpanishButton", "RussianButton", "GermanButton" })
                 Button(name, langPanel);

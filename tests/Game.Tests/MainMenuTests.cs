@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Xunit;
 using static Game.Tests.PlayerRun;
@@ -50,6 +51,35 @@ namespace Game.Tests
             PlayerRun.Run(Boot + "click LangButton\nwait 0.5\nclick GermanButton\nwait 0.5\nclick SoundButton\nwait 0.5", dir);
             Assert.Contains("\"Language\": \"German\"", Prefs(dir));
             Assert.Contains("\"SoundOn\": 1", Prefs(dir));
+        }
+
+        /// <summary>
+        /// The keys the screens hand to the game's localization (not-enough-coins dialog, difficulty and unlock
+        /// buttons, splash tips, hints, gift view power-ups) are in every language file. The player prints no label
+        /// text, so this loads the five files through C4Localization as the menu does.
+        /// </summary>
+        [Fact]
+        public void EveryLanguageHasTheKeysTheScreensShow()
+        {
+            UnityEngine.Engine.PersistentDataPath = PlayerRun.NewDataDir();
+            var go = new UnityEngine.GameObject("_Localization");
+            go.SetActive(false);
+            C4Localization loc = go.AddComponent<C4Localization>();
+            loc.mainUIFont_ref = go.AddComponent<UIFont>();
+            loc.arialUIFont_ref = go.AddComponent<UIFont>();
+            go.SetActive(true);
+            var keys = new List<string> { "general_not_enough_coins", "lobbyscene_unlock_now", "sites_difficulty_1", "sites_difficulty_2",
+                "sites_difficulty_3", "tip_intercept", "tip_weapons", "tip_coins", "tutorial_tutorialdropbombs",
+                "tutorial_ambushrotationtutorial", "tutorial_throwntutorial", "tutorial_tutorialattack" };
+            foreach (string pu in new[] { "shield", "x2", "x3", "coinsx2", "magnet", "monstrosity", "quake", "darkness", "limomania", "crowflock", "freeze" })
+                keys.AddRange(new[] { "powerup_" + pu, "powerup_" + pu + "_desc" });
+            foreach (string language in new[] { "English", "French", "Spanish", "Russian", "German" })
+            {
+                loc.currentLanguage = language;
+                Assert.Equal(language, loc.currentLanguage);
+                foreach (string key in keys)
+                    Assert.True(C4Localization.LocalizeWithParams(key) != key, language + " has no " + key);
+            }
         }
 
         [Fact]
