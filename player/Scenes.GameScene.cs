@@ -113,12 +113,12 @@ namespace Player
             builder.rejectListByPosition = new Vector2[0];
             builder.rejectListByName = new string[0];
             builder.defaultMaxEnrichmentsPerTile = 10;
-            // A traffic light placed on the first stretch of each stage's road.
+            // A traffic light on each stage's road, 104 units ahead of where the car starts (40 before the stage's second route point).
             builder.localEnrichments = new[]
             {
                 new LocalEnrichment { prefab = Resources.Load<GameObject>("TrafficLight"), position = new Vector3(1690, 0, 1800) },
-                new LocalEnrichment { prefab = Resources.Load<GameObject>("TrafficLight"), position = new Vector3(1690, 0, 2440) },
-                new LocalEnrichment { prefab = Resources.Load<GameObject>("TrafficLight"), position = new Vector3(2140, 0, 2760), surfaceAngle = 90 },
+                new LocalEnrichment { prefab = Resources.Load<GameObject>("TrafficLight"), position = new Vector3(1690, 0, 2568) },
+                new LocalEnrichment { prefab = Resources.Load<GameObject>("TrafficLight"), position = new Vector3(2266, 0, 2760), surfaceAngle = 90 },
             };
             RoadGenerator roads = Manager<RoadGenerator>();
             Material asphalt = new Material((Shader)null) { name = "Asphalt", mainTexture = new Texture2D(256, 256) };
@@ -244,6 +244,8 @@ namespace Player
             // Weapons, power-up and friend panels (bound here, driven by the weapons/power-up jobs).
             GameObject weapons = Obj("WeaponsPanel", bottom);
             weapons.AddComponent<TweenPosition>().enabled = false;
+            // Hide plays the slide from where the panel sits (the origin) down off screen, its boxes too; Show plays it back.
+            weapons.GetComponent<TweenPosition>().to = new Vector3(0, -200, 0);
             gui.weaponsPanel = weapons.AddComponent<WeaponsPanel>();
             // One box a weapon, fanned out from the (hidden) active weapon box: the first is the default weapon.
             var items = new List<Showable>();
@@ -382,7 +384,7 @@ namespace Player
             s.progressBar = bar.AddComponent<UISlider>();
         }
 
-        /// <summary>The in-game hints: the first-wave hint pauses until a touch, the ambush one is shown by name.</summary>
+        /// <summary>The in-game hints: the first-wave and ambush-rotation ones pause until a touch, the thrown-object one follows a throw for 3 s.</summary>
         static TutorialMessage[] GameTips(GameObject parent)
         {
             var tips = new List<TutorialMessage>();
@@ -395,7 +397,7 @@ namespace Player
                 {
                     name = name, messageObject = panel, runLevel = -1, applytoWaves = new string[0],
                     affectedItemTypes = new string[0], startingCriteria = TutStartingCriteria.CUSTOM,
-                    endingCriteria = TutEndingCriteria.TIMEOUT, requiresPause = true,
+                    endingCriteria = TutEndingCriteria.TIMEOUT, timeOutLength = 3, timeOutCount = 1, requiresPause = true,
                 });
             }
             tips[0].startingCriteria = TutStartingCriteria.WAVE_START;
@@ -474,6 +476,8 @@ namespace Player
                 Obj("StopAttackWave", waves.gameObject).AddComponent<StopAttackWave>(),
             };
             waves.supportedWaves[1].waveDuration = 20;
+            // The rotation hint belongs to the first ambush a player meets: stage 1's (calculated level 1).
+            ((StopAttackWave)waves.supportedWaves[1]).rotationTutorialStage = 1;
             waves.defaultWaveIndex = 0;
             // The ambush at each stage's end: two zones beside the road, a thrower behind cover in each.
             HidingObject cover = Engine.CreateAsset("Cover", go => go.AddComponent<MeshRenderer>()).AddComponent<HidingObject>();

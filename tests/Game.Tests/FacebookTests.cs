@@ -78,7 +78,7 @@ namespace Game.Tests
             string dir = PlayerRun.NewDataDir();
             // Connected, the first stage to its ambush's end; on game over the rank dialog closes first.
             string output = PlayerRun.Run(Friends(dir), Boot + "click FacebookButton\nwait 1\nclick TapToPlayButton\nwait 12\n"
-                + "tap Car\nwait 22\nclick CameraControlButton0\nclick CameraControlButton1\nwait 40\nclick CloseDialog\nwait 1\n"
+                + "tap Car\nwait 22\nclick CameraControlButton0\nclick CameraControlButton1\ntap Car\nwait 40\nclick CloseDialog\nwait 1\n"
                 + "click LeaderboardButton\nwait 2\nclick RefreshButton\nwait 1", dir);
 
             // The board score (0) plus the run's XP, posted after the stage's leaderboard reload.
@@ -142,7 +142,7 @@ namespace Game.Tests
 
             // Next start, not connected: 10 to 11 s into the drive Ben's treat shows and turns the shield on.
             string run = PlayerRun.Run(Boot + "click TapToPlayButton\nwait 12\nclick ShieldEffect\ntap Car\nwait 14\n"
-                + "click FriendGoodImage\nclick FriendEvilImage\nclick ShieldEffect\nwait 40", dir);
+                + "click FriendGoodImage\nclick FriendEvilImage\nclick ShieldEffect\nwait 10\ntap Car\nwait 30", dir);
             Assert.Equal(1, Count(run, "no active object named ShieldEffect"));
             Assert.Contains("no active object named FriendEvilImage", run);
             Assert.DoesNotContain("no active object named FriendGoodImage", run);

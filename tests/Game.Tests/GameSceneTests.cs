@@ -23,7 +23,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheCarStopsAtARedLightGoesOnAtGreenAndReachesTheAmbush()
+        public void TheCarStopsAtEachStagesRedLightGoesOnAtGreenAndReachesTheAmbush()
         {
             // From calculated level 5 on the traffic lights start red; the debug file starts at round 3.
             string dir = PlayerRun.NewDataDir();
@@ -34,18 +34,39 @@ namespace Game.Tests
             // The countdown shows while the car waits at the red light and goes once it turns green.
             Assert.Equal(1, Count(output, "no active object named TrafficLightLabel"));
             Assert.DoesNotContain("no active object named CameraControlButton0", output);
+
+            // Stage 2 of round 3, from a profile as stage 1 left it: its light stands ahead of the car's start too.
+            dir = DataDir(ClearText, t => t.Replace(":round=1:", ":round=3:").Replace("state=NEW;name=Day 1;", "state=ACHIEVED;name=Day 1;"));
+            output = PlayerRun.Run(ThroughLobby + "tap Car\nwait 6\nclick TrafficLightLabel\nwait 10\nclick TrafficLightLabel", dir);
+            Assert.Contains("StageStart:NYC 8", output);
+            Assert.Equal(1, Count(output, "no active object named TrafficLightLabel"));
         }
 
         [Fact]
-        public void TheAmbushEndsTheStageAndTheThirdStageMovesToTheNextRound()
+        public void TheFirstAmbushShowsItsHintsTakesCameraTapsAndEndsTheStageThenTheThirdStageMovesToTheNextRound()
         {
             string dir = PlayerRun.NewDataDir();
-            string first = PlayerRun.Run(FromMenu + "tap Car\nwait 24\nclick CameraControlButton0\nclick CameraControlButton1\nwait 35", dir);
-            Assert.DoesNotContain("no active object named CameraControlButton", first);
+            // The first ambush opens with the rotation hint, paused (the zones' buttons on) until a tap. Zone 0 (left) attacks
+            // first for 5 to 10 s, then after 1 s zone 1 (right) for 5 to 10 s: zone 1 attacks 11 s in, zone 0 not before 12 s.
+            // The first throw brings the thrown-object hint, which follows it.
+            string thrown = string.Concat(System.Linq.Enumerable.Repeat("wait 0.5\nclick ThrownTutorial(Clone)\n", 20));
+            // Turned to zone 1, zone 0's button (no warning on it) lies where the weapon boxes were before the panel slid
+            // away: a tap there is a touch on the game (an interception attempt), not a weapon choice.
+            string first = PlayerRun.Run(FromMenu + "tap Car\nwait 24\nclick CameraControlButton0\nclick CameraControlButton1\n"
+                + "click AmbushRotationTutorial\nclick InterceptionAttempt\ntap Car\n" + thrown
+                + "wait 1.2\ntap CameraControlButton1\nwait 0.2\ntap CameraControlButton1\nwait 2\nclick CameraControlButton1/bg\n"
+                + "tap CameraControlButton0\nwait 2\ntap CameraControlButton0\nclick InterceptionAttempt\nclick AmbushRotationTutorial\nwait 20", dir);
+            // The camera turned to zone 1 (its warning is off) and the tap on zone 0's place reached the game.
+            Assert.Equal(1, Count(first, "no active object named CameraControlButton"));
+            Assert.Contains("no active object named CameraControlButton1/bg", first);
+            Assert.Equal(1, Count(first, "no active object named InterceptionAttempt"));
+            Assert.Equal(1, Count(first, "no active object named AmbushRotationTutorial"));
+            Assert.True(Count(first, "> click ThrownTutorial(Clone)") > Count(first, "no active object named ThrownTutorial(Clone)"));
             Assert.Matches(@"Ambush:Completion:HitCount = [1-9]", first);
             Assert.Contains("CompleteStage (area NYC 1)", first);
             Assert.Contains("[scene] GameOver", first);
             Assert.Contains("\"LastCompletedStage\": 1", Prefs(dir));
+            Assert.Contains("\"TutorialMessagesShowed\": \"TutorialDropBombs;AmbushRotationTutorial;ThrownTutorial;\"", Prefs(dir));
 
             Assert.Contains("[scene] BonusScene", PlayerRun.Run(ThroughLobby + "tap Car\nwait 55", dir));
             Assert.Contains("StageEnd:Success:NYC 3", PlayerRun.Run(ThroughLobby + "tap Car\nwait 55", dir));

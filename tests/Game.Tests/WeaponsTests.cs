@@ -54,8 +54,8 @@ namespace Game.Tests
         [Fact]
         public void TappingAThrowsCrosshairInterceptsItForItsAwardAndUnstoppedThrowsHurtTheCar()
         {
-            // The ambush at the stage's end: both zones' throwers throw at the car; each throw shows a crosshair.
-            string ambush = FromMenu + "wait 15\nclick CameraControlButton0\nclick CameraControlButton1\n";
+            // The ambush at the stage's end (its hint closed): both zones' throwers throw at the car; each throw shows a crosshair.
+            string ambush = FromMenu + "wait 15\nclick CameraControlButton0\nclick CameraControlButton1\ntap Car\n";
             string taps = string.Concat(System.Linq.Enumerable.Repeat("wait 0.5\ntap CrossHair\n", 24));
             string output = PlayerRun.Run(ambush + taps + Quit);
             // The first interception after the wave's first 5 s gives health, the others a money bag.
@@ -101,9 +101,10 @@ namespace Game.Tests
         [InlineData("Freeze", "IceEffect")]
         public void EachPowerUpRunsForItsDurationThenEnds(string powerUp, string effect)
         {
-            // Its indicator (and its effect) show while it runs: 10 s, after LimoMania's 2 s of car swapping.
+            // Its indicator (and its effect) show while it runs: 10 s, after LimoMania's 2 s of car swapping. About 20 s into
+            // the drive the ambush's hint pauses the game (the quake's dust still settling) until a tap.
             string probe = "click PUIndicator\n" + (effect != null ? "click " + effect + "\n" : "");
-            string output = PlayerRun.Run(FirstDrop + "tap SurpriseBox1_1114\nwait 1\n" + probe + "wait 14\n" + probe,
+            string output = PlayerRun.Run(FirstDrop + "tap SurpriseBox1_1114\nwait 1\n" + probe + "wait 14\ntap Car\nwait 3\n" + probe,
                 DataDir("surpriseChance=1\nforceSurprise=" + powerUp + "\n"));
             int shown = output.IndexOf("> wait 14");
             Assert.DoesNotContain("no active object", output.Substring(0, shown));
