@@ -35,8 +35,8 @@ namespace Game.Tests
             Assert.Equal(1, Count(output, "no active object named TrafficLightLabel"));
             Assert.DoesNotContain("no active object named CameraControlButton0", output);
 
-            // Stage 2 of round 3, from a profile as stage 1 left it: its light stands ahead of the car's start too.
-            dir = DataDir(ClearText, t => t.Replace(":round=1:", ":round=3:").Replace("state=NEW;name=Day 1;", "state=ACHIEVED;name=Day 1;"));
+            // Stage 2 of round 3: its light stands ahead of the car's start too.
+            dir = DataDir("startStage=8\n");
             output = PlayerRun.Run(ThroughLobby + "tap Car\nwait 6\nclick TrafficLightLabel\nwait 10\nclick TrafficLightLabel", dir);
             Assert.Contains("StageStart:NYC 8", output);
             Assert.Equal(1, Count(output, "no active object named TrafficLightLabel"));
