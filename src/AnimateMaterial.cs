@@ -39,6 +39,7 @@ public class AnimateMaterial : MonoBehaviour {
 		//Get material list
 		initialMaterials = renderer.materials;
 		//Animate material
+		StopAllCoroutines();
 		StartCoroutine(Animate());
 	}
 	
@@ -48,14 +49,14 @@ public class AnimateMaterial : MonoBehaviour {
 			//Transition to next material
 			yield return StartCoroutine(Transition());
 			//Swap in the next material and apply the last written scale/offset
-			initialMaterials[0] = materials[curMat++];
+			initialMaterials[0] = materials[curMat++ % materials.Length];
 			renderer.materials = initialMaterials;
 			renderer.materials[0].SetTextureScale("_MainTex", lastScale);
 			renderer.materials[0].SetTextureOffset("_MainTex", lastOffset);
 			//Transitition back to normal
 			yield return StartCoroutine(Transition());
 			//Reset Material array iterator
-			if (curMat==materials.Length) {
+			if (curMat>=materials.Length) {
 				curMat = 0;
 			}
 			//Random wait before next animation
