@@ -549,6 +549,7 @@ public class BaseObjectPoolManager : IObjectPoolManager
         GameObjectLocation maxrange = GenerateMaxRange(carlocation);
         if (otherGOs.Count > 0)
         {
+            int index = 0;
             foreach (GameObject go in otherGOs)
             {
                 if (go != null)
@@ -561,8 +562,9 @@ public class BaseObjectPoolManager : IObjectPoolManager
                 }
                 else
                 {
-                    indextoremove.Add(otherGOs.IndexOf(go));
+                    indextoremove.Add(index);
                 }
+                index++;
             }
             // Indices are removed highest-first so earlier removals do not shift the indices still
             // pending.
