@@ -402,8 +402,8 @@ public abstract class Bomb : MonoBehaviour, IGameObjectLifecycleListener
 		
 		foreach (CoinAwarding coinAward in coinAwardingList)
 		{
-			// Mathf.Min with 1 caps each award at 1 at most, whatever killCount or maxCoins is.
-			int maxCoins = Mathf.Min(1, TASingleton<DebugManager>.Instance.maxCoins);
+			// Mathf.Max with 1 keeps the debug cap at 1 or more, so combo awards can scale with killCount.
+			int maxCoins = Mathf.Max(1, TASingleton<DebugManager>.Instance.maxCoins);
 			int maxAward = Mathf.Min(coinAward.supportCombo ? killCount : 1, maxCoins);
 			coinAward.GiveAward(maxAward);
 		}
@@ -440,7 +440,7 @@ public abstract class Bomb : MonoBehaviour, IGameObjectLifecycleListener
     
     private void OnCollisionEnter(Collision collision)
 	{
-		if (explodeOnlyOnImpact)
+		if (explodeOnlyOnImpact && !wasExploded)
 		{
 			// Only impacts with map tiles or roof shooters set off an impact-only bomb. Other
 			// collisions are ignored.
