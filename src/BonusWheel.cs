@@ -199,10 +199,10 @@ public class BonusWheel : MonoBehaviour
 
             spinSound.Play();
             // 12 ticks per rotation, but never more than one per clip length. E.g. 2 rps gives 24
-            // ticks per second, capped at 10 for a 0.1 s clip. A speed of 0 gives an infinite
-            // wait.
+            // ticks per second, capped at 10 for a 0.1 s clip. The wait never runs past the spin
+            // end time.
             float ticksPerSecond = Mathf.Min(this.currentSpeed * 12f, 1f / soundLength);
-            yield return new WaitForSeconds(1f / ticksPerSecond);            
+            yield return new WaitForSeconds(Mathf.Min(1f / ticksPerSecond, Mathf.Max(spinEndTime - Time.time, 0f)));            
         }
     }
 
