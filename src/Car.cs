@@ -208,7 +208,7 @@ public class Car : MonoBehaviour {
 			
             // Clamping to topSpeed times stopFactor means that near a stop point the cap itself
             // drops, e.g. topSpeed 100 at 24 units gives 40.
-            if (actualSpeed > topSpeed) {
+            if (actualSpeed > topSpeed * stopFactor) {
                 actualSpeed = topSpeed * stopFactor;
 			}
             // simple handling of negative speed - no reverse gear movement yet
