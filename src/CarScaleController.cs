@@ -7,6 +7,7 @@ public class CarScaleController : MonoBehaviour {
 	public Vector3 scaleInGroundView;
 	
 	private Vector3 defaultScale;
+	private Coroutine scaleRoutine;
 	
 	void Awake() {
 		defaultScale = transform.localScale;
@@ -16,7 +17,8 @@ public class CarScaleController : MonoBehaviour {
 	{
 		if(changeScaleInGroundView)
 		{
-			StartCoroutine(ChangeScale(scaleInGroundView, 2f));
+			if(scaleRoutine != null) StopCoroutine(scaleRoutine);
+			scaleRoutine = StartCoroutine(ChangeScale(scaleInGroundView, 2f));
 		}
 
 	}
@@ -25,7 +27,8 @@ public class CarScaleController : MonoBehaviour {
 	{
 		if(changeScaleInGroundView)
 		{
-			StartCoroutine(ChangeScale(defaultScale, 2f));
+			if(scaleRoutine != null) StopCoroutine(scaleRoutine);
+			scaleRoutine = StartCoroutine(ChangeScale(defaultScale, 2f));
 		}
 	}
 	
