@@ -88,6 +88,8 @@ public class CarSkin : MonoBehaviour
 	
 	public void SetMaterialForModel(String modelName, Material material)
 	{
+		if (this.modelName != modelName)
+			renderers = null;
 		this.modelName = modelName;
 		modelMaterial = material;
 		
@@ -116,8 +118,8 @@ public class CarSkin : MonoBehaviour
 	
 	private void ApplyMaterials(Material[] materials)
 	{
-		// The renderer list is collected only once, from the model named at the first call. A
-		// later model change does not rebuild it.
+		// The renderer list is collected from the named model and kept until the model name
+		// changes.
 		if (renderers == null)
 		{
 			var modelContainer = transform.FindChild("ModelContainer");
