@@ -123,8 +123,13 @@ public abstract class CollectableItem : MonoBehaviour, IGameObjectLifecycleListe
 
     public void ScheduleAutoCollect(float time)
     {
-        // Invoke calls CollectNow by name with its default argument, so userInitiated is false.
-        Invoke("CollectNow", time);
+        // Invoke calls a parameterless helper, which calls CollectNow with userInitiated false.
+        Invoke("CollectNowScheduled", time);
+    }
+
+    private void CollectNowScheduled()
+    {
+        CollectNow(false);
     }
 
     public void CollectNow(bool userInitiated = false)
