@@ -20,8 +20,8 @@ public class ComboLabel : MonoBehaviour, IGameObjectLifecycleListener
 		if (!animation.isPlaying)
             ReturntoPool();
 		
-		// The fade steps 0.1 per frame, not per second. a is never reset, so a reused label keeps
-		// its faded alpha.
+		// The fade steps 0.1 per frame, not per second. a is reset each time the label is taken
+		// from the pool.
 		a-=0.1f;
         if (a >= 0f)
 		    renderer.material.SetColor("TintColor", new Color(1f,1f,1f,a));
@@ -34,6 +34,7 @@ public class ComboLabel : MonoBehaviour, IGameObjectLifecycleListener
 	
 	public void OnResetGameObject ()
     {
+        a = 1f;
     }
 
     public void OnPrepareGameObject()
