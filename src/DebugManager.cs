@@ -225,7 +225,7 @@ public class DebugManager : TASingleton<DebugManager>
             string [] items = line.Substring("pool.".Length).Split('=');
             string prefab = items[0];
             int size = int.Parse(items[1]);
-            poolSizes.Add(prefab, size);
+            poolSizes[prefab] = size;
         }else if (line.StartsWith("trick") || line.StartsWith("treat"))
         {
             string [] tokens = line.Split('=');

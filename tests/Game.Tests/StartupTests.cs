@@ -13,6 +13,11 @@ namespace Game.Tests
 
             string late = PlayerRun.Run("wait 3.5");
             Assert.Contains("[scene] MainMenu", late);
+
+            // A debug file that sets one pool size twice is still read to its end.
+            string twice = PlayerRun.Run("wait 3.5", PlayerRun.DataDir("pool.Coin1=5\npool.Coin1=6\n"));
+            Assert.Contains("[scene] MainMenu", twice);
+            Assert.DoesNotContain("Exception", twice);
         }
     }
 }
