@@ -78,7 +78,7 @@ public class EnrichmentLoader
 	}
 	/// <summary>
 	/// Only the tile and route dictionaries are replaced here; singleColorTiles and tileImages keep
-	/// their entries until the next LoadPackage clears tileImages.
+	/// their entries until the next LoadPackage clears them.
 	/// </summary>
 	public void Reset()
 	{
@@ -153,6 +153,7 @@ public class EnrichmentLoader
 		bool enableCache = TASingleton<GameSettings>.Instance.EnableTileCaching;
 		string cacheDir = GetCacheDir();
 		tileImages.Clear();
+		singleColorTiles.Clear();
 		ClearDir(cacheDir + "/" + identifier);
 		if (loadPattern)
 		{
@@ -321,7 +322,8 @@ public class EnrichmentLoader
 		}
 		catch (Exception e)
 		{
-
+			AddDebugMessages(" Package Exception " + e.Message + " #" + e.StackTrace);
+			Debug.LogException(e);
 		}
 		loadingstate = true;
 		yield return null;
