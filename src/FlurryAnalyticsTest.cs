@@ -56,7 +56,7 @@ public class FlurryAnalyticsTest : MonoBehaviour
 			logData.Add("end_key0", "end_val0");
 			logData.Add("end_key1", "end_val1");			
 			logData.Add("end_key2", "end_val2");
-			FlurryAnalytics.Instance().EndTimedEvent("TEST_EVENT_TIMED_WITH_PARAMS_" + Application.platform.ToString(), logData);
+			FlurryAnalytics.Instance().EndTimedEvent("TEST_EVENT_TIMED_" + Application.platform.ToString(), logData);
 		}
 	}
 	
