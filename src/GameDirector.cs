@@ -160,6 +160,7 @@ public class GameDirector : TASingleton<GameDirector>
 	public void register(string name)
 	{
 		goNotDestoryNames.Add(name);
+		goListDonotDestory.Add(name);
 	}
 	
 	public GameState getGameState()
