@@ -187,9 +187,9 @@ public class  GameTaskMonitor :TASingleton<GameTaskMonitor> {
 		} 
 		if(taskMet)
 		{ 
-			TaskCompleted();  
 			// TaskCompleted already reports 100, so this overload reports it twice.
 			On_TaskProgress(100);
+			TaskCompleted();  
 		}
 			else
 		{
