@@ -37,6 +37,7 @@ public class GameWorldController : TASingleton<GameWorldController>
 	public bool mapInitiaited=false;
     public bool worldInitiaited=true;  
 	private bool poolsready = false;
+	private bool poolingStarted = false;
 	private int numberOfPools=0;
 	private int numberOfPoolsReady=0;
 	public int initialTileCount=0;
@@ -96,13 +97,14 @@ public class GameWorldController : TASingleton<GameWorldController>
 	public void Init4GameScene()
 	{
 		myinit();
-		// Starts pooling again only if it has not finished yet.
-		if(!poolsready)
+		// Starts pooling only if it has not been started or finished yet.
+		if(!poolsready && !poolingStarted)
 			StartCoroutine(InitialPool());
 	}
 	
   	public IEnumerator InitialPool()
 	{ 
+		poolingStarted=true;
 	  
 		// Waits one frame so definitions loaded elsewhere are ready before the pools are
 		// configured.
