@@ -193,9 +193,9 @@ public class GeneralCarSpawner : TASingleton<GeneralCarSpawner> {
 		
 		ICollection<RouteConnection> connections = TASingleton<TrafficManager>.Instance.RoadMap.GetConnections(currPoint);
 		if (connections != null && connections.Count > 0) {
-			// The list is shared by every recursion level, so a deeper call clears it, and a
-			// failed child can cut the parent's remaining candidates short.
-			unvisitedPoints.Clear();
+			// Each recursion level keeps its own list, so a failed child leaves the parent's
+			// remaining candidates intact.
+			List<Vector3> unvisitedPoints = new List<Vector3>();
 			foreach (RouteConnection connection in connections) {
 				Vector3 nextPoint = connection.TargetPoint;
 
@@ -341,7 +341,7 @@ public class GeneralCarSpawner : TASingleton<GeneralCarSpawner> {
 	
 	private void On_GameReady() {
 		isSpawningActive = false;
-		// Allocated here, so RandomizePointOnRoad needs On_GameReady to have run first.
+		// Allocated here; RandomizePointOnRoad builds its own list per recursion level.
 		unvisitedPoints = new List<Vector3>();
 		mainCar = TASingleton<GameStaticConfigurator>.Instance.GetCar();
 		
