@@ -122,10 +122,10 @@ public class Globe : MonoBehaviour {
 	}
 	
 	private bool FinishedRotatingToLocation() {
-		// Euler angles come back in 0..360, so the sum is taken modulo 360. A result near 360
-		// rather than 0 is not caught by this test.
-		bool xreached = Mathf.Abs((container1.transform.localRotation.eulerAngles.x + location.latf) % 360) < EPSILON_ANGLE;
-		bool yreached = Mathf.Abs((container2.transform.localRotation.eulerAngles.y - location.lonf) % 360) < EPSILON_ANGLE;
+		// Euler angles come back in 0..360, so the shortest signed angle difference is used,
+		// which treats a result near 360 the same as one near 0.
+		bool xreached = Mathf.Abs(Mathf.DeltaAngle(container1.transform.localRotation.eulerAngles.x, -location.latf)) < EPSILON_ANGLE;
+		bool yreached = Mathf.Abs(Mathf.DeltaAngle(container2.transform.localRotation.eulerAngles.y, location.lonf)) < EPSILON_ANGLE;
 		return xreached && yreached;
 	}
 	
@@ -157,9 +157,9 @@ public class Globe : MonoBehaviour {
 	}
 	
 	public void UpdateLocationText(string locationText) {
-		// Only replaces text when a display text already exists; a location shown with null text
-		// never gets a label.
-		if(location.displayText != null) {
+		// Only replaces text once a location is set; null text shows a placeholder until the
+		// real text arrives.
+		if(location.Initialized) {
 			location.displayText = locationText;
 			locationDisplay.FindChild("LocationLabel").GetComponent<UILabel>().text = locationText != null ? locationText : "Retrieving local info...";
 		}
