@@ -192,9 +192,12 @@ public class LocationManager : TASingleton<LocationManager>
 	{
 		while (!gamestop)
 		{
-			// When gpsConnected is false, nothing is yielded, so the loop spins inside one frame
-			// until gamestop is set.
-			if (gpsConnected)
+			// When gpsConnected is false, the loop waits one frame before checking again.
+			if (!gpsConnected)
+			{
+				yield return null;
+			}
+			else
 			{
 
 				if (initiated)
