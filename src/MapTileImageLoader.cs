@@ -54,7 +54,7 @@ public class MapTileImageLoader {
 		if(url != null) {
 			www = new WWW (url);
 			yield return www;
-			image = www.bytes;
+			image = string.IsNullOrEmpty(www.error) ? www.bytes : new byte[0];
 
 			www.Dispose();
 			mIsDone = true;
