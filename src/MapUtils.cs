@@ -55,10 +55,10 @@ public class MapUtils {
 	public static TAPoint LocationInTileToAbsoluteXY(MapTileID tileID, int x, int y, int tileSize)
 	{
         tileSize *= MapUtils.SCALE_FACTOR;
-        // The position within the tile is not added, so this returns the tile's corner.
+        // The position within the tile is added to the tile's corner.
         TAPoint tileXY = TileID2AbsoluteXY(tileID, tileSize);
         
-		return tileXY;
+		return new TAPoint(tileXY.x + x, tileXY.y + y);
 	}
 	
 	public static TAPoint LocationInTileToAbsoluteXY(MapTileID tileID, TAPoint locationInTile, int tileSize) {
