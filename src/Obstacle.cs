@@ -99,6 +99,10 @@ public class Obstacle : MonoBehaviour
 
         if (destroyOnCollison)
         {
+            CancelInvoke("HandleTimedExplosion");
+            expirationTime = 0;
+            starttime = 0;
+            active = false;
             GetComponent<Poolable>().Park();
         }
 
