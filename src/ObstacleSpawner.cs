@@ -243,7 +243,7 @@ public class ObstacleSpawner : TASingleton<ObstacleSpawner>
         {
             var v = Camera.main.WorldToViewportPoint(point);
 
-            if (v.x < -bufferZone || v.x > (1f + bufferZone) || v.y < -bufferZone || v.y > (1f + bufferZone))
+            if (v.x < bufferZone || v.x > (1f - bufferZone) || v.y < bufferZone || v.y > (1f - bufferZone))
             {
                 // Rejects any point that has an enemy collider within 150 units.
                 if (!Physics.CheckSphere(point, 150, enemiesLayerMask))

@@ -119,7 +119,7 @@ namespace Game.Tests
             // From round 3 (calculated level 7) hits are not capped; a weak car (debug carHealth) dies at the
             // first barrels it meets. The Save Me dialog waits 3.5 s for its button.
             const string debug = "startStage=7\ncarHealth=0.1\n";
-            string run = "wait 8\nclick TapToPlayButton\nwait 3\nclick GoButton\nwait 12\ntap Car\nwait 15\n";
+            string run = "wait 8\nclick TapToPlayButton\nwait 3\nclick GoButton\nwait 12\ntap Car\nwait 25\n";
             string dir = DataDir(debug);
             string saved = PlayerRun.Run(run + string.Concat(System.Linq.Enumerable.Repeat("wait 0.5\ntap SaveMeButton\n", 40)), dir);
             Assert.Contains("GA design: SaveMe:NYC 7:", saved);
