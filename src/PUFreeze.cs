@@ -9,6 +9,8 @@ public class PUFreeze : PUObject
     public Material iceMaterial;
     private GameObject carEffectInstance;
     private bool effectRunning;
+    private Coroutine freezeRoutine;
+    private bool iceAdded;
 
     void Start()
     {
@@ -28,7 +30,7 @@ public class PUFreeze : PUObject
         // value of 4.
         carScript.StopGradually(speed / 10f);
         carEffectInstance.SetActive(true);
-        StartCoroutine(FreezeCar(carScript));
+        freezeRoutine = StartCoroutine(FreezeCar(carScript));
     }
 
     IEnumerator FreezeCar(Car car)
@@ -36,16 +38,27 @@ public class PUFreeze : PUObject
         // The ice material is added 2.6 seconds later, after the car has slowed.
         yield return new WaitForSeconds(2.6f);
         car.GetComponent<CarSkin>().AddMaterial(iceMaterial);
+        iceAdded = true;
+        freezeRoutine = null;
     }
 
     public override void DeactivatePowerup()
     {
         effectRunning = false;
+        if (freezeRoutine != null)
+        {
+            StopCoroutine(freezeRoutine);
+            freezeRoutine = null;
+        }
         base.DeactivatePowerup();
         GameObject car = TASingleton<GameStaticConfigurator>.Instance.GetCar();
-        // Removes the last added material, on the assumption that it is the ice one. If the ice
-        // was never added, it removes another material.
-        car.GetComponent<CarSkin>().RemoveLastMaterial();
+        // Removes the last added material, on the assumption that it is the ice one. Nothing is
+        // removed if the ice was never added.
+        if (iceAdded)
+        {
+            car.GetComponent<CarSkin>().RemoveLastMaterial();
+            iceAdded = false;
+        }
         Car carScript = car.GetComponent<Car>();
         carScript.ResumeDriving();
         carEffectInstance.SetActive(false);
