@@ -28,7 +28,7 @@ public class PUMonstrosity : PUObject
         if (car != null && !TASingleton<DebugManager>.Instance.disableMonstrosityScale)
             iTween.ScaleTo(car, iTween.Hash("scale", Vector3.one * 2f, "time", tweenDuration, "easetype", tweenEasType));
 
-        if (!TASingleton<DebugManager>.Instance.disableMonstrosityEffect)
+        if (carEffectInstance != null && !TASingleton<DebugManager>.Instance.disableMonstrosityEffect)
             carEffectInstance.SetActive(true);
 
         // Passes the full remaining duration as the reference length, so the animation can scale
@@ -45,7 +45,8 @@ public class PUMonstrosity : PUObject
         if (car != null && !TASingleton<DebugManager>.Instance.disableMonstrosityScale)
             iTween.ScaleTo(car, iTween.Hash("scale", Vector3.one, "time", tweenDuration, "easetype", tweenEasType));
 
-        carEffectInstance.SetActive(false);
+        if (carEffectInstance != null)
+            carEffectInstance.SetActive(false);
     }
 
     public override void PrepareForGame()
