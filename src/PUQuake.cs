@@ -18,6 +18,14 @@ public class PUQuake : PUObject
         activationSound.Play();
         effectRunning = true;
 
+        // A reactivation before FinalStop has run ends the old effect first, so the zeroed rate is
+        // not saved and the pending stop does not hide the new effect.
+        if (IsInvoking("FinalStop"))
+        {
+            CancelInvoke("FinalStop");
+            FinalStop();
+        }
+
         screenEffectInstance.SetActive(true);
         screenEffectInstance.particleSystem.Play();
         // The authored emission rate is saved so FinalStop can restore it after deactivation sets
