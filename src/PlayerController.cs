@@ -128,12 +128,12 @@ public class PlayerController : TASingleton<PlayerController> {
         }
         if (File.Exists(path))
         {
-            // The texture is created at 512x512, and LoadImageIntoTexture then resizes it to the
+            // The texture is created at 512x512, and LoadImage then resizes it to the
             // loaded image.
             material.mainTexture = new Texture2D(512, 512, TextureFormat.ARGB32, true);
             string imageFilepath = new System.Uri(path).AbsoluteUri;
             WWW wwwLoader = new WWW(imageFilepath);
-            wwwLoader.LoadImageIntoTexture(material.mainTexture as Texture2D);
+            (material.mainTexture as Texture2D).LoadImage(File.ReadAllBytes(path));
             wwwLoader.Dispose();
             return true;
         }
@@ -430,7 +430,8 @@ public class PlayerController : TASingleton<PlayerController> {
 
             // The upgraded state is saved right away so it is written with the current
             // PRF_VERSION.
-            SaveMyProfile();
+            CreateFileIfNeeded(GetProfileDir(), TASingleton<GameSettings>.Instance.ProfileLocalFileName);
+            FlushToProfileFile(prfPath);
         }
     }
 
@@ -675,13 +676,15 @@ public class PlayerController : TASingleton<PlayerController> {
             }
 
             // rename old file, rename new file, delete old file
+            File.Delete(filename + ".tmp4Del");
             File.Move(filename, filename + ".tmp4Del");
             File.Move(writefile, filename);
             File.Delete(filename + ".tmp4Del");
 
         } catch (Exception ex) {            
-            // Save failures are only appended to debugMM and are not reported to the caller.
+            // Save failures are appended to debugMM and logged, and are not reported to the caller.
             this.debugMM += ex.StackTrace;
+            Debug.LogException(ex);
         }
     }
     

@@ -122,6 +122,11 @@ namespace Game.Tests
             Assert.DoesNotContain("#Balance#", File.ReadAllText(Path.Combine(dir, "profile", "PRF")));
             Assert.Contains("launch_count=2", Profile(dir));
 
+            // A swap file left by an interrupted save does not stop the next save.
+            File.WriteAllText(Path.Combine(dir, "profile", "PRF.tmp4Del"), "");
+            PlayerRun.Run(Boot + "click MessagesButton\nwait 0.5\nkey Escape\nwait 0.5", dir);
+            Assert.Contains("launch_count=3", Profile(dir));
+
             // An unreadable file is replaced by the template, with the error dialog.
             File.WriteAllText(Path.Combine(dir, "profile", "PRF"), "not a profile!");
             string output = PlayerRun.Run(Boot, dir);
