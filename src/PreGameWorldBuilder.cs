@@ -431,6 +431,11 @@ public class PreGameWorldBuilder : TASingleton<PreGameWorldBuilder>
         GameObject tileGameObject = GameServerProxy.getPoolManager().GetGameObject(
             "MapTile", tileData.TilePosition, 0, null, tileID.Tilex, tileID.Tiley);
 
+        if (tileGameObject == null)
+        {
+            return null;
+        }
+
         tileData.GameObject = tileGameObject;
         tileData.GameObjectTransform = tileGameObject.transform;
         tileData.AddGameObject(tileGameObject.GetComponent<Poolable>());
