@@ -129,9 +129,8 @@ public class RouteMap {
 				
 				if(p2 != root){
 					float sAngle = seg.GetSegmentAngle();
-					// The plain difference does not wrap, so 350 and 10 differ by 340 rather than
-					// 20.
-					float diff = Mathf.Abs(sAngle - angle);
+					// The difference wraps, so 350 and 10 differ by 20 rather than 340.
+					float diff = Mathf.Abs(Mathf.DeltaAngle(sAngle, angle));
 					if(diff < angleDiff ){
 						closestPointInForwardDir = p2;
 						angleDiff = diff;
@@ -183,7 +182,7 @@ public class RouteMap {
 				if(p2 != root.GetP2()){
 					Segment seg = new Segment(root.GetP2(), p2);
 					float sAngle = seg.GetSegmentAngle();
-					float diff = Mathf.Abs(sAngle - root.GetSegmentAngle());
+					float diff = Mathf.Abs(Mathf.DeltaAngle(sAngle, root.GetSegmentAngle()));
 					if(diff < angleDiff ){
 						closestPointInForwardDir = p2;
 						angleDiff = diff;
