@@ -94,12 +94,13 @@ public class STileLoader {
 			}
 			
 			stile = www.bytes;
+			bool downloadFailed = !string.IsNullOrEmpty(www.error);
 			www.Dispose();
 			mIsDone = true;
 			
 			// Only freshly downloaded, non-empty tiles are written, so cache hits are not
 			// rewritten.
-			if (enableCache && !foundInCache) {
+			if (enableCache && !foundInCache && !downloadFailed) {
 				if(stile != null && stile.Length > 0)
 					MagicThread.Start (SaveImageToCache (parentDir, path, stile));
 			}
