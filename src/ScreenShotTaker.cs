@@ -104,6 +104,7 @@ public class ScreenShotTaker : MonoBehaviour
         RenderTexture.active = null;
         Destroy(rt);
         byte[] bytes = screenShot.EncodeToPNG();
+        Destroy(screenShot);
         string filename = ScreenShotName(resWidth, resHeight);
         // Throws if the screenshots folder does not exist.
         File.WriteAllBytes(filename, bytes);
