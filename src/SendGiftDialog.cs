@@ -57,14 +57,15 @@ public class SendGiftDialog : MonoBehaviour {
 		Gift gift = PackSelectionIntoAGift();
 		if (gift != null) {
 			UpdateSelectionArea();
+			var price = selectedPU.price;
 			// The gift type's class name ("Trick" or "Treat") is what gets sent as the kind of
 			// gift.
 			TASingleton<FacebookManager>.Instance.SendGiftToFriend(gift.GetType().Name, gift.giftName, gift.to, (success) => {
                 if (success)
                 {
-				    // Coins are taken only after a successful send, and selectedPU is still set
-				    // here because it is cleared only after the callback runs.
-				    TASingleton<BalanceManager>.Instance.ReduceCoins(this.selectedPU.price);
+				    // Coins are taken only after a successful send, at the price captured when
+				    // the gift was sent.
+				    TASingleton<BalanceManager>.Instance.ReduceCoins(price);
                     if (gift is Trick)
                     {
                         Analytics.TrickSent(gift.giftName);

@@ -103,6 +103,12 @@ namespace Game.Tests
             Assert.Contains("GA design: SentTrick:", output);
             Assert.True(Value(Profile(dir), "coins") < 500);
             Assert.DoesNotContain("Exception", output);
+
+            // A trick picked while the send is in flight does not change the price paid for the sent one.
+            string other = PlayerRun.NewDataDir();
+            PlayerRun.Run(Friends(other), Boot + "click FacebookButton\nwait 1\nclick LeadersButton\nwait 1\n"
+                + "click SendGiftsPanel\nwait 0.5\nclick TricksPanel/Grid/Button0\nclick DoSendGiftButton\nclick TricksPanel/Grid/Button1\nwait 1", other);
+            Assert.Equal(Value(Profile(dir), "coins"), Value(Profile(other), "coins"));
         }
 
         [Fact]
