@@ -29,7 +29,15 @@ public class ShowMessagesButton : MonoBehaviour {
 		CheckNewMessages();
 		// The first check runs at once. Repeats start after one second, every second, until
 		// OnDisable cancels them.
-		InvokeRepeating("CheckNewMessages", 1.0f, 1.0f);
+		if (!IsInvoking("CheckNewMessages")) {
+			InvokeRepeating("CheckNewMessages", 1.0f, 1.0f);
+		}
+	}
+	
+	void OnEnable() {
+		if (!IsInvoking("CheckNewMessages")) {
+			InvokeRepeating("CheckNewMessages", 1.0f, 1.0f);
+		}
 	}
 	
 	void CheckNewMessages() {
