@@ -152,12 +152,15 @@ public class SiteCacheManager : TASingleton<SiteCacheManager>
                 maxEnrichment = maxEnrichmentPerTile;
             }
             // if we already have a package for the current route loaded, we do not need to re-download again
-            if (enrichmentPackage != TASingleton<GameSettings>.Instance.Route.ToString())
+            // A package that failed to load is loaded again; one still loading signals ready from
+            // CheckLoadingState.
+            if (enrichmentPackage != TASingleton<GameSettings>.Instance.Route.ToString() || (!this.loadingState && !IsInvoking("CheckLoadingState")))
             {
                 TASingleton<PlayerController>.Instance.debugMM += " # Load Package #";
+                this.loadingTries = 0;
                 LoadPackage();
             }
-            else
+            else if (this.loadingState)
             {
                 TASingleton<NetworkInterface>.Instance.setReady();
             }
@@ -187,7 +190,7 @@ public class SiteCacheManager : TASingleton<SiteCacheManager>
     /// <summary>
     /// Polls the loader after the first 1 s delay and then every 0.75 s until it reports loaded.
     /// With maxLoadingTries = 4 that makes at most five checks, about 4 s in total, before giving
-    /// up. Only a Reset restores loadingTries to 0.
+    /// up. Reset and StartCampainMode restore loadingTries to 0.
     /// </summary>
     protected void CheckLoadingState()
     {
