@@ -35,8 +35,11 @@ public class SiteSelection : SelectionHandler {
         i++;
     }
 
-    // Returns -1 when the saved site is missing, and UpdateCurrIndex then fails on that index.
+    // Returns -1 when the saved site is missing; the first site is used instead.
     int index = FindItemIndex(TASingleton<GameSettings>.Instance.SiteID);
+    if (index < 0) {
+      index = 0;
+    }
 
     difficultyContainer = GameObject.Find(DIFFICULTY_SELECTOR_PREFIX);
     mapsContainer = GameObject.Find("Items");
@@ -75,6 +78,10 @@ public class SiteSelection : SelectionHandler {
       Vector3 itemPos = new Vector3((i - currIndex) * width, 0, -5);
       // Speed scales with spacing, so a slide of one step takes about 0.2 s.
       item.MoveTo(itemPos, this.initialized ? width * 5 : 0);
+    }
+
+    if (this.initialized) {
+      UpdateMaps();
     }
   }
 
