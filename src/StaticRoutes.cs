@@ -616,7 +616,7 @@ public class StaticRoutes
 			new NavLoc(166, new Vector3(-6690,0,2041), true, new int[]{167}),
 			new NavLoc(167, new Vector3(-6686,0,2034), true, new int[]{168}),
 			new NavLoc(168, new Vector3(-6679,0,2028), true, new int[]{169}),
-			new NavLoc(169, new Vector3(-6705,0,1937), true, new int[]{170})
+			new NavLoc(169, new Vector3(-6705,0,1937), true, new int[1])
 			//END
 		};
 
