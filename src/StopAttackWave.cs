@@ -195,6 +195,7 @@ public class StopAttackWave : BossWave
                 // A one-second pause after stopping the old zone gives a gap before the next zone
                 // starts.
                 yield return new WaitForSeconds(1);
+                if (!isAttackActive) yield break;
             }
 
             AttackZone newAttackZone;
