@@ -62,6 +62,7 @@ internal class SunHelper
         System.Globalization.DaylightTime daylight = zone.GetDaylightChanges(date.Year);
         // Only whole hours of the daylight delta are used.
         double DLSTime = zone.IsDaylightSavingTime(date) ? daylight.Delta.Hours : 0;
+        double StdOffset = zone.GetUtcOffset(date).TotalHours - (zone.IsDaylightSavingTime(date) ? daylight.Delta.TotalHours : 0);
         if (mode == CalcMode.Sunset)
         {
             // 720 is solar noon in minutes, and each degree of longitude adds 4 minutes.
@@ -71,9 +72,9 @@ internal class SunHelper
         {
             A = 720 + 4 * (Longitude - HourAngle) - TimeEq;
         }
-        // Minutes become hours plus DST, so 390 minutes with one hour of DST gives 7.5, formatted
-        // as 7:30.
-        A = (A / 60) + DLSTime;
+        // Minutes become hours plus the standard zone offset and DST, so in UTC 390 minutes with
+        // one hour of DST gives 7.5, formatted as 7:30.
+        A = (A / 60) + StdOffset + DLSTime;
         return HoursMinutes(A);
     }
     #endregion
