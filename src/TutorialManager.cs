@@ -384,6 +384,9 @@ public class TutorialManager : TASingleton<TutorialManager>
                         if (onlineMsgObj.Key.layer == layerGUI)
                         {
                             tmpPos = onlineMsgObj.Key.transform.position;
+
+                            if (!onlineMsgObj.Value.gameObject.activeSelf)
+                                NGUITools.SetActive(onlineMsgObj.Value.gameObject, true);
                         }
 
                         else
