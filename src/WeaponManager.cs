@@ -291,7 +291,7 @@ public class WeaponManager : TASingleton<WeaponManager>
 
     public GameObject CreateBombRadius(Vector3 location)
     {
-        GameObject bombRadius = Utility.NewInstance(bombRadiusPrefab, Vector3.zero);
+        GameObject bombRadius = Utility.NewInstance(bombRadiusPrefab, location);
         return bombRadius;
     }
 
