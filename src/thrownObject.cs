@@ -47,8 +47,11 @@ public class ThrownObject : Interceptable, IGameObjectLifecycleListener
             {
                 attackRadius = CreateAttackRadius(explosionProximity);
             }
-            attackRadius.GetComponent<AttackSphere>().SetRadius(explosionProximity);
-            attackRadius.SetActive(true);
+            if (attackRadius != null)
+            {
+                attackRadius.GetComponent<AttackSphere>().SetRadius(explosionProximity);
+                attackRadius.SetActive(true);
+            }
         }
         // An armed object that hits nothing explodes when lifeDuration runs out.
         Invoke("Explode", lifeDuration);
@@ -110,10 +113,11 @@ public class ThrownObject : Interceptable, IGameObjectLifecycleListener
                     if (attackRadius != null)
                     {
                         attackRadius.GetComponent<AttackSphere>().SetRadius(100);
+                        attackRadius.SetActive(true);
                     }
                     else
                     {
-                        CreateAttackRadius(100);
+                        attackRadius = CreateAttackRadius(100);
                     }
                 }
 			}
