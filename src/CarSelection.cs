@@ -34,7 +34,11 @@ public class CarSelection : SelectionHandler {
 		string currCarModel = !string.IsNullOrEmpty(TASingleton<CarModelManager>.Instance.lastVisitedModel) ? TASingleton<CarModelManager>.Instance.lastVisitedModel : TASingleton<GameSettings>.Instance.CarModel;
 		string currCarMaterial = !string.IsNullOrEmpty(TASingleton<CarModelManager>.Instance.lastVisitedMaterial) ? TASingleton<CarModelManager>.Instance.lastVisitedMaterial : TASingleton<GameSettings>.Instance.CarMaterial;
 		
+		// A saved model that is not among the cars falls back to the first car.
 		int currIndex = FindItemIndex(currCarModel);
+		if (currIndex < 0) {
+			currIndex = 0;
+		}
 		//Define which item is selected
 		UpdateCurrIndex(currIndex);
 		//Select the correct material for the item.
