@@ -14,6 +14,7 @@ public class AnimateOffset : MonoBehaviour {
 	}
 	
 	void OnEnable () {
+		StopAllCoroutines();
 		StartCoroutine(Animate());
 	}
 	
