@@ -13,6 +13,8 @@ public class PUDarkness : PUObject
     public override void ActivatePowerup()
     {
         base.ActivatePowerup();
+        // A switch-off still pending from the last deactivation would hide the new overlay.
+        CancelInvoke("Deactivate");
         NGUITools.SetActive(screenEffectInstance, true);
         // Sets the overlay depth inside the centre anchor.
         screenEffectInstance.transform.localPosition = new Vector3(0f, 0f, 8f);
