@@ -18,6 +18,12 @@ public class PUCrowFlock : PUObject
         base.ActivatePowerup();
         if (!wasActive)
         {
+            // A flock still flying off from the last deactivation is removed now, not the new one.
+            if (IsInvoking("Deactivate"))
+            {
+                CancelInvoke("Deactivate");
+                Deactivate();
+            }
             screenEffectInstance = Utility.NewInstance(screenEffect, Vector3.zero, Camera.main.gameObject, null);
             // Parented to the camera and placed 80 units ahead, so it moves with the view.
             screenEffectInstance.transform.position = (Camera.main.transform.position + Camera.main.transform.forward * 80);
