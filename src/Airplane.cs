@@ -18,7 +18,7 @@ public class Airplane : MonoBehaviour, IGameObjectLifecycleListener {
 	public float minBombSpeed;
 	public float maxBombSpeed;	
 
-	// PUR-71: supports model-switching.
+	// Supports model-switching.
 	public GameObject[] supportedModels;
 	
 	// NOTE: "model" points to the transform of the "Model" child object
@@ -241,7 +241,6 @@ public class Airplane : MonoBehaviour, IGameObjectLifecycleListener {
 		
 		releasedBombs.Clear();
 
-		// PUR-71
 		ActivateRandomModel();
 		
 		nextPoint = new Vector3(0, 0, 0);

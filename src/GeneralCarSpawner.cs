@@ -141,14 +141,13 @@ public class GeneralCarSpawner : TASingleton<GeneralCarSpawner> {
 	}
 
 	private bool IsValidSpawningPoint(Vector3 point) {
-		// PUR-524
 		float eligibilityThreshold = 0.1f;
 		bool isOutsideOfCamera = false;
 		Vector3 p = Camera.main.WorldToViewportPoint(point);
 		// Outside the viewport with a 0.1 margin (except above the top) or farther than 650 from
 		// the camera, and with no enemy within 50 units.
 		if(p.x < -eligibilityThreshold || p.x > 1 + eligibilityThreshold || p.y < -eligibilityThreshold || p.y > 1
-				|| Vector3.Distance (point, Camera.main.transform.position) > /* PUR-425 */650)
+				|| Vector3.Distance (point, Camera.main.transform.position) > 650)
 		{
 			if(!Physics.CheckSphere(point, 50, enemiesLayerMask))
 			{
@@ -178,7 +177,6 @@ public class GeneralCarSpawner : TASingleton<GeneralCarSpawner> {
 		
 		float eligibilityThreshold = 0.1f;
 
-		// PUR-524
 		if(p.x < -eligibilityThreshold || p.x > 1 + eligibilityThreshold || p.y < -eligibilityThreshold || p.y > 1)
 		{
 			if(!Physics.CheckSphere(currPoint, 50, enemiesLayerMask))
