@@ -8,8 +8,7 @@ public class AttackSphere : Attacker
     /// </summary>
     public override void KillMe (bool mapEffect, bool screenEffect)
     {
-        GameObject gameObjSr = gameObject;
-        ThrownObject throwObj = Utility.FindComponentIncludingParents<ThrownObject> (gameObjSr);
+        ThrownObject throwObj = Utility.FindComponentIncludingParents<ThrownObject> (gameObject);
         if (throwObj != null && throwObj.IsAlive && throwObj.IsArmed ()) {
             throwObj.Explode ();
         }

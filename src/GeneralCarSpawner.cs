@@ -142,7 +142,7 @@ public class GeneralCarSpawner : TASingleton<GeneralCarSpawner> {
 
 	private bool IsValidSpawningPoint(Vector3 point) {
 		float eligibilityThreshold = 0.1f;
-		bool isOutsideOfCamera = false;
+		bool isValid = false;
 		Vector3 p = Camera.main.WorldToViewportPoint(point);
 		// Outside the viewport with a 0.1 margin (except above the top) or farther than 650 from
 		// the camera, and with no enemy within 50 units.
@@ -151,11 +151,11 @@ public class GeneralCarSpawner : TASingleton<GeneralCarSpawner> {
 		{
 			if(!Physics.CheckSphere(point, 50, enemiesLayerMask))
 			{
-				isOutsideOfCamera = true;
+				isValid = true;
 			}
 		}
 		
-		return isOutsideOfCamera;
+		return isValid;
 	}
 	
 	private bool IsBehindMainCar(Vector3 point) {

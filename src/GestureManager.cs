@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class GestureManager : TASingleton<GestureManager> {
 
-    private const int SWIPE_THRESHOLD = 5;
+    private const int TAP_COLLECT_RADIUS = 5;
 
     public static System.Action OnSilentPauseResumed = () => { };
     public float silentPauseMinDuration;
@@ -333,7 +333,7 @@ public class GestureManager : TASingleton<GestureManager> {
 
         if (TASingleton<DebugManager>.Instance.disableAutoCollect) {
             // Manual collection uses a wider sphere cast for swipes (35) than for taps (5).
-            float radius = gesture.swipe == EasyTouch.SwipeType.None ? SWIPE_THRESHOLD : 35;
+            float radius = gesture.swipe == EasyTouch.SwipeType.None ? TAP_COLLECT_RADIUS : 35;
             RaycastHit[] hits = GetTouchedObjectsWithRadius(gesture, radius, collectablesLayerMask);
             for (int i = 0; i < hits.Length; ++i) {
                 GameObject obj = hits[i].collider.gameObject;

@@ -311,22 +311,22 @@ public class LocationManager : TASingleton<LocationManager>
 		{
 			return Utility.RandomNumber(3, 15);
 		}
-		double mileph = 1;
-		double meterps = 1;
-		float speedInMile = 0f;
-		float speedInMeters = 0f;
-		float congW = TASingleton<GameSettings>.Instance.GpsTrackingFreq;
+		double kmPerHour = 1;
+		double pixelsPerSecond = 1;
+		float distanceInKm = 0f;
+		float distanceInPixels = 0f;
+		float trackingInterval = TASingleton<GameSettings>.Instance.GpsTrackingFreq;
 		// The first point has no predecessor, so the speed stays at the default of 1.
 		if (route.Count > 1 && index > 0)
 		{
 			TAPoint cur = (TAPoint)route[index];
 			TAPoint prior = (TAPoint)route[index - 1];
-			speedInMile = CalulateDistance(cur, prior);
-			speedInMeters = speedInMile * 1000 / TASingleton<GameSettings>.Instance.PixelToMeter;
-			mileph = ((speedInMile / congW) * 3600);
-			meterps = (speedInMeters / congW);
+			distanceInKm = CalulateDistance(cur, prior);
+			distanceInPixels = distanceInKm * 1000 / TASingleton<GameSettings>.Instance.PixelToMeter;
+			kmPerHour = ((distanceInKm / trackingInterval) * 3600);
+			pixelsPerSecond = (distanceInPixels / trackingInterval);
 		}
-		return (float)meterps;
+		return (float)pixelsPerSecond;
 	}
 
 

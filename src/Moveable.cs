@@ -13,7 +13,7 @@ public class Moveable : Enemy {
     public const string ATTR_DRIVING_SIDE = "DRIVING_SIDE";
     public const string ATTR_ALLOW_COMING_FROM_BEHIND = "ALLOW_COMING_FROM_BEHIND";
 
-    private const float HISTORY_SIZE = 20f;
+    private const float SAME_DIRECTION_MAX_ANGLE = 20f;
 
     public bool allowComingFromBehindMainCar = false;
     public int defaultSpeedAddition = 0;
@@ -365,7 +365,7 @@ public class Moveable : Enemy {
                 float localZ = offsetContainer.transform.InverseTransformPoint(hit.transform.position).z;
                 // This is an angle in degrees: headings within 20 degrees count as the same
                 // direction.
-                if(angle < HISTORY_SIZE) {
+                if(angle < SAME_DIRECTION_MAX_ANGLE) {
                     float slow = 1.0f;
                     // A slower car within 70 sets the target factor to the speed ratio. At 50
                     // against own 100 the target is 0.5.

@@ -274,10 +274,10 @@ public class Navigator : TASingleton<Navigator>
 		Vector3 p2p2 = GetRawPoint(reachPointID).loc + v2P2;
 		Vector3 p3p3 = GetRawPoint(reachPointID).loc - v2P3;
 		
-		Vector3 tempposition9 = (p3p3 + p2p2) / 2;
+		Vector3 offsetMidpoint = (p3p3 + p2p2) / 2;
 		// Moves the middle point 3/4 of the way from the corner toward the midpoint of the two
 		// offset points, so the path cuts the corner slightly.
-		turnPoint = GetRawPoint(reachPointID).loc + (tempposition9 - GetRawPoint(reachPointID).loc)* 3 / 4;
+		turnPoint = GetRawPoint(reachPointID).loc + (offsetMidpoint - GetRawPoint(reachPointID).loc)* 3 / 4;
 
 		availableTurningPoints.Add(p3p3);
 		availableTurningPoints.Add(turnPoint);

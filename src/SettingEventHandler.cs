@@ -9,7 +9,7 @@ public class SettingEventHandler : MonoBehaviour
 	private const string DEFAULT_USER_NAME_DISPLAY = "<Default>";
 	private const string DEFAULT_USER_NAME_DISPLAY_LOWER = "<default>";
 
-	UILabel inputwi;
+	UILabel serverAddressLabel;
 	UIPopupList listRoutes;
 	UIPopupList listUsers;
 	UIPopupList deathmode;
@@ -19,7 +19,7 @@ public class SettingEventHandler : MonoBehaviour
 
 	void Awake()
 	{
-		inputwi = GameObject.Find("InpServerAddress").GetComponent<UILabel>();
+		serverAddressLabel = GameObject.Find("InpServerAddress").GetComponent<UILabel>();
 		listRoutes = GameObject.Find("Route List").GetComponent<UIPopupList>();
 		listUsers = GameObject.Find("Users List").GetComponent<UIPopupList>();
 		volSlider = GameObject.Find("VolSlider").GetComponent<UISlider>();
@@ -38,7 +38,7 @@ public class SettingEventHandler : MonoBehaviour
 			UIEventListener.Get(transform.GetChild(i).gameObject).onClick += OnClick;
 		}
 
-		inputwi.text = TASingleton<GameSettings>.Instance.ServerIP;
+		serverAddressLabel.text = TASingleton<GameSettings>.Instance.ServerIP;
 
 		// Routes without a case leave the popup at its existing selection.
 		switch(TASingleton<GameSettings>.Instance.Route)
@@ -297,27 +297,27 @@ public class SettingEventHandler : MonoBehaviour
 			switch(item.ToLower())
 			{
 			case "localhost":
-					inputwi.text = "127.0.0.1";
+					serverAddressLabel.text = "127.0.0.1";
 	                break;
 	            
 				case "blake's office laptop":
-					inputwi.text = "192.168.2.106";
+					serverAddressLabel.text = "192.168.2.106";
 					break;
 					
 				case "alex's home server":
-					inputwi.text = "home-server-one.example";
+					serverAddressLabel.text = "home-server-one.example";
 	                break;
 
 				case "casey's home server":
-					inputwi.text = "192.168.1.100";
+					serverAddressLabel.text = "192.168.1.100";
 					break;
 					
 				case "blake's home server":
-					inputwi.text = "home-server-two.example";
+					serverAddressLabel.text = "home-server-two.example";
 					break;
 
 				case "cloud server":
-					inputwi.text = "127.0.0.1";
+					serverAddressLabel.text = "127.0.0.1";
 					break;
 			}
 		}
