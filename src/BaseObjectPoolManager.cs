@@ -52,7 +52,7 @@ public class BaseObjectPoolManager : IObjectPoolManager
 			// Unmanaged prefabs also get an empty list in GOPools, so this cast never sees a
 			// missing entry for a registered prefab.
 			LinkedList<GameObject> gameObjectList = (LinkedList<GameObject>)GOPools[pfld.prefabname];
-			int minimalSize = (int)pfld.minimalSize;
+			int minimalSize = pfld.minimalSize;
 			if(pfld.parent == parent && gameObjectList.Count < minimalSize)
 			{
 				CheckAddMoreSpace(pfld.prefabname, minimalSize - gameObjectList.Count);
@@ -361,9 +361,9 @@ public class BaseObjectPoolManager : IObjectPoolManager
         nearEmptyPools = nearEmptyPool;
 
         Hashtable output = new Hashtable();
-        output.Add("freePoolGOs", (int)freePoolGOs);
-        output.Add("alocPoolGOs", (int)alocPoolGOs);
-        output.Add("nearEmptyPools", (int)nearEmptyPools);
+        output.Add("freePoolGOs", freePoolGOs);
+        output.Add("alocPoolGOs", alocPoolGOs);
+        output.Add("nearEmptyPools", nearEmptyPools);
 
         return output;
     }

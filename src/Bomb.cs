@@ -139,7 +139,7 @@ public abstract class Bomb : MonoBehaviour, IGameObjectLifecycleListener
 				{
 					// The radius marker is only created once the bomb is armed, or when it may
 					// show unarmed. Later calls reuse the same object.
-					this.radiusObj = (TASingleton<WeaponManager>.Instance.CreateBombRadius(location).GetComponent<BombRadius>() as BombRadius);
+					this.radiusObj = TASingleton<WeaponManager>.Instance.CreateBombRadius(location).GetComponent<BombRadius>();
 				}
 			}
 		}
@@ -170,8 +170,7 @@ public abstract class Bomb : MonoBehaviour, IGameObjectLifecycleListener
 	
 	private bool IsMassive(float power)
 	{
-		bool isMassive = false;
-		return isMassive;
+		return false;
 	}
 	
 	private GameObject GetExplosionEffect(float power)

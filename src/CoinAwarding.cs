@@ -65,7 +65,7 @@ public class CoinAwarding : MonoBehaviour
 		// With the front camera the surprise is not pushed, since a push speed of 0 is passed.
 		float pushSpeed = TASingleton<LevelManager>.Instance.GetCurrentLevelProfile().useFrontCamera == true ? 0f : 100f;
 		GameObject[] spawnedSurprise = Utility.Burst(prefab, 1, transform.position + Vector3.up * 10f, 5f, 10f, true, pushSpeed);
-		Expirable expirable = ((GameObject)spawnedSurprise[0]).GetComponent<Expirable>();
+		Expirable expirable = spawnedSurprise[0].GetComponent<Expirable>();
 		expirable.lifetime = 10f;
 		expirable.expirationEnabled = true;
 	}

@@ -236,8 +236,7 @@ public class ContestManager : TASingleton<ContestManager>
 	
 	public TimeSpan GetContestRemainingTime()
 	{
-		TimeSpan timeLeft = contestEndTime - TASingleton<FacebookManager>.Instance.CurrentServerTime;
-		return timeLeft;
+		return contestEndTime - TASingleton<FacebookManager>.Instance.CurrentServerTime;
 	}
 	
 	public int GetNextGoalIndexForScore(int currScore)

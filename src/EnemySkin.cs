@@ -69,7 +69,7 @@ public class EnemySkin : MonoBehaviour, IGameObjectLifecycleListener
     /// </summary>
     int  GetMaterialID(float newIndex)
     {
-        return Mathf.RoundToInt((float)(newIndex / (float)100) * (skins.Length - 1));
+        return Mathf.RoundToInt(newIndex / 100f * (skins.Length - 1));
     }
 
     public void ChangeMaterialAccordingToCurrentLevel()

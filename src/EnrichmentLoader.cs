@@ -122,8 +122,7 @@ public class EnrichmentLoader
 						TAPoint cmt = new TAPoint(cto.x, cto.z);
 						TAPoint cuc = MapUtils.TranslateToClientWorld(cmt, offset);
 						Vector3 cv = new Vector3((float)cuc.x, 0, (float)cuc.y);
-						string cvtext = cto.elemText;
-						rc.Add(new RouteConnection(cv, cvtext));
+						rc.Add(new RouteConnection(cv, cto.elemText));
 					}
 					// Two road points landing on the same world position would make the following
 					// Add throw, so the editor is paused first to show the clash.

@@ -477,8 +477,7 @@ public class GestureManager : TASingleton<GestureManager> {
         Ray ray = Camera.main.ScreenPointToRay((Vector3)gesture.position);
         RaycastHit hit;
         if (Physics.Raycast(ray, out hit, Mathf.Infinity, mapElementsLayerMask)) {
-            Vector3 v3HitPos = hit.point;
-            return v3HitPos;
+            return hit.point;
         }
         return Moveable.NULL_VECTOR3;
     }
@@ -497,8 +496,7 @@ public class GestureManager : TASingleton<GestureManager> {
         RaycastHit hit;
         // Schnittpunkt mit Maptile berechnen
         if (Physics.Raycast(ray, out hit, Mathf.Infinity, mapTilesLayerMask)) {
-            Vector3 hitPos = hit.point;
-            return hitPos;
+            return hit.point;
         }
         return Moveable.NULL_VECTOR3;
     }

@@ -162,7 +162,6 @@ public class LevelManager : TASingleton<LevelManager>
 	}
 
 	public FloatRange GetThrowerHidingDurationRange() {
-		FloatRange hidingDurationRange = this.hidingDurationRange;
 		return hidingDurationRange;
 	}
 	

@@ -180,7 +180,7 @@ public class LocationManager : TASingleton<LocationManager>
 			}
 			int absX = lonToAbsoluteX(newLon);
 			int absY = latToAbsoluteY(newLat);
-			TAPoint point = translateToClientWorld(new TAPoint((int)absX, (int)absY));
+			TAPoint point = translateToClientWorld(new TAPoint(absX, absY));
 			point.SetMapLoc(new MapPoint(newLat, newLon));
 			route.Add(point);
 			pointcnt++;
@@ -295,8 +295,8 @@ public class LocationManager : TASingleton<LocationManager>
 		int R = 6371; // km
 		double dLat = Math.PI * (p2.geop.alat - p1.geop.alat) / 180;
 		double dLon = Math.PI * (p2.geop.alon - p1.geop.alon) / 180;
-		double lat1 = Math.PI * (double)p1.geop.alat / 180;
-		double lat2 = Math.PI * (double)p2.geop.alat / 180;
+		double lat1 = Math.PI * p1.geop.alat / 180;
+		double lat2 = Math.PI * p2.geop.alat / 180;
 
 		double a = Math.Sin(dLat / 2) * Math.Sin(dLat / 2) + Math.Sin(dLon / 2) * Math.Sin(dLon / 2) * Math.Cos(lat1) * Math.Cos(lat2);
 		double c = 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));

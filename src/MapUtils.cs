@@ -114,7 +114,7 @@ public class MapUtils {
         // Inverse Mercator: Y is measured from the world's vertical midpoint and scaled so 2π
         // radians span the full map height; Y grows southward.
         float num1 = (float)(y - tileSize * Mathf.Pow((float)2, (float)(zoom - 1))) / (-tileSize * Mathf.Pow((float)2, (float)zoom) / 6.28318548f);
-        double num2 = (double)((2 * Mathf.Atan(Mathf.Exp((float)num1)) - 1.57079637f) / 0.0174532924f);
+        double num2 = (double)((2 * Mathf.Atan(Mathf.Exp(num1)) - 1.57079637f) / 0.0174532924f);
 
 		if (num2 < -90)
 			num2 = -90;

@@ -54,13 +54,11 @@ public class Task
 	/// Uses the last two digits, so levels range 0 to 99.
 	/// </summary>
 	public int GetLevel () {
-		int level = taskId % 100;
-		return level;
+		return taskId % 100;
 	}
 
 	public int GetDifficulty() {
-		int difficulty = (taskId % 1000)/100;
-		return difficulty;
+		return (taskId % 1000)/100;
 	}
 
 	public int GetId () { return id; }

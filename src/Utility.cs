@@ -18,7 +18,7 @@ public static class Utility
 
     public static GameObject NewInstance(GameObject prefab, Vector3 position)
     {
-        return NewInstance(prefab, position, (GameObject)null, null);
+        return NewInstance(prefab, position, null, null);
     }
 
     public static GameObject NewInstance(GameObject prefab, Vector3 position, GameObject parent)

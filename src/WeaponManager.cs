@@ -291,14 +291,12 @@ public class WeaponManager : TASingleton<WeaponManager>
 
     public GameObject CreateBombRadius(Vector3 location)
     {
-        GameObject bombRadius = Utility.NewInstance(bombRadiusPrefab, location);
-        return bombRadius;
+        return Utility.NewInstance(bombRadiusPrefab, location);
     }
 
     public GameObject CreateInterceptionAttemptEffect()
     {
-        GameObject effect = Utility.NewInstance(interceptionAttemptEffectPrefab, Vector3.zero);
-        return effect;
+        return Utility.NewInstance(interceptionAttemptEffectPrefab, Vector3.zero);
     }
 
     /// <summary>
