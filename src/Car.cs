@@ -523,7 +523,7 @@ public class Car : MonoBehaviour {
 			} else {
 				Vector3 position = moveable.transform.position;
 				
-				moveable.Hit(1000000, transform.position, false, "");
+				moveable.Hit(Bomb.MAX_POWER, transform.position, false, "");
 				TASingleton<ScoreManager>.Instance.EnemyKilled(moveable.GetComponent<Enemy>());
 				
 				moveable.GetComponent<CoinAwarding>().GiveAward(2);
@@ -559,7 +559,7 @@ public class Car : MonoBehaviour {
 			if (TASingleton<PUManager>.Instance.powerupMonstrosity.IsPowerupActive() && enemy != null) {
 				Vector3 position = enemy.transform.position;
 				
-				enemy.Hit(1000000, transform.position, false);
+				enemy.Hit(Bomb.MAX_POWER, transform.position, false);
 				TASingleton<ScoreManager>.Instance.EnemyKilled(enemy);
 				
 				enemy.GetComponent<CoinAwarding>().GiveAward(2);

@@ -150,7 +150,7 @@ public class LeaderboardEntry : MonoBehaviour
     int nextLeaderGoalIndex = TASingleton<ContestManager>.Instance.GetNextGoalIndexForScore(leader.score);
     float playerIconX;
     // -1 means the leader has passed every goal, so the car is parked on the last target.
-    if (-1 == nextLeaderGoalIndex)
+    if (ContestManager.ALL_GOALS_ACHIEVED == nextLeaderGoalIndex)
     {
       int lastGoalIndex = TASingleton<ContestManager>.Instance.GetGoalCount() - 1;
       playerIconX = gameObject.FindChild("Target" + lastGoalIndex).transform.localPosition.x;
