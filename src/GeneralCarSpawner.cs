@@ -36,7 +36,6 @@ public class GeneralCarSpawner : TASingleton<GeneralCarSpawner> {
 	
 	private bool introducedNewEnemies;
 	
-	private List<Vector3> unvisitedPoints;
 
 	private bool spawning;
 	
@@ -339,8 +338,6 @@ public class GeneralCarSpawner : TASingleton<GeneralCarSpawner> {
 	
 	private void On_GameReady() {
 		isSpawningActive = false;
-		// Allocated here; RandomizePointOnRoad builds its own list per recursion level.
-		unvisitedPoints = new List<Vector3>();
 		mainCar = TASingleton<GameStaticConfigurator>.Instance.GetCar();
 		
 		minDistanceFromCar = CalcMinDistanceFromCar();

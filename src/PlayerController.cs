@@ -131,10 +131,7 @@ public class PlayerController : TASingleton<PlayerController> {
             // The texture is created at 512x512, and LoadImage then resizes it to the
             // loaded image.
             material.mainTexture = new Texture2D(512, 512, TextureFormat.ARGB32, true);
-            string imageFilepath = new System.Uri(path).AbsoluteUri;
-            WWW wwwLoader = new WWW(imageFilepath);
             (material.mainTexture as Texture2D).LoadImage(File.ReadAllBytes(path));
-            wwwLoader.Dispose();
             return true;
         }
         else
