@@ -26,18 +26,14 @@ public class ShowMessagesButton : MonoBehaviour {
 			TASingleton<FacebookManager>.Instance.CheckForIncomingMessages();
 		}
 		
+		// The first check runs at once.
 		CheckNewMessages();
-		// The first check runs at once. Repeats start after one second, every second, until
-		// OnDisable cancels them.
-		if (!IsInvoking("CheckNewMessages")) {
-			InvokeRepeating("CheckNewMessages", 1.0f, 1.0f);
-		}
 	}
 	
 	void OnEnable() {
-		if (!IsInvoking("CheckNewMessages")) {
-			InvokeRepeating("CheckNewMessages", 1.0f, 1.0f);
-		}
+		// Repeats start after one second, every second, until OnDisable cancels them; OnEnable
+		// runs before Start, and again each time the button is shown.
+		InvokeRepeating("CheckNewMessages", 1.0f, 1.0f);
 	}
 	
 	void CheckNewMessages() {
