@@ -49,10 +49,9 @@ public class MessageManager : TASingleton<MessageManager>
 			output.Write(message.messageId);
 			output.Write(";");
 			
-			// serverId is written only when present, with its own leading ':' delimiter.
+			// serverId is written only when present.
 			if(!string.IsNullOrEmpty(message.serverId))
 			{
-				output.Write(":");
 				output.Write("serverId");
 				output.Write("=");
 				output.Write(message.serverId);
