@@ -47,10 +47,7 @@ public class TimeBomb : Bomb
 		}
 	}
     
-	/// <summary>
-	/// This is private and hides the base method, so base calls to UpdateVisuals never reach it.
-	/// </summary>
-	private void UpdateVisuals()
+	protected override void UpdateVisuals()
 	{
         base.UpdateVisuals();
         float power = CalcPower();
