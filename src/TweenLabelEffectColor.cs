@@ -49,9 +49,9 @@ public class TweenLabelEffectColor : UITweener
 	/// Convenience function to start the tween.
 	/// </summary>
 
-	static public TweenColor Begin (GameObject go, float duration, Color color)
+	static public TweenLabelEffectColor Begin (GameObject go, float duration, Color color)
 	{
-		TweenColor comp = UITweener.Begin<TweenColor>(go, duration);
+		TweenLabelEffectColor comp = UITweener.Begin<TweenLabelEffectColor>(go, duration);
 		comp.from = comp.color;
 		comp.to = color;
 
