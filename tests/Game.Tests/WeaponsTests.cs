@@ -56,10 +56,12 @@ namespace Game.Tests
         {
             // The ambush at the stage's end (its hint closed): both zones' throwers throw at the car; each throw shows a crosshair.
             string ambush = FromMenu + "wait 15\nclick CameraControlButton0\nclick CameraControlButton1\ntap Car\n";
-            string taps = string.Concat(System.Linq.Enumerable.Repeat("wait 0.5\ntap CrossHair\n", 24));
+            // Taps every 0.1 s for 24 s: the first throw (at most 3 s of delay, then the throw) is caught before the
+            // wave's first 5 s, the next some seconds later (the throwers hide for random spells).
+            string taps = string.Concat(System.Linq.Enumerable.Repeat("wait 0.1\ntap CrossHair\n", 240));
             string output = PlayerRun.Run(ambush + taps + Quit);
-            // The first interception after the wave's first 5 s gives health, the others a money bag.
-            Assert.True(Regex.Matches(output, "no active object named CrossHair").Count < 23);
+            // An interception before the health award's time (the wave's first 5 s, then every 10 s) gives a money bag, else health.
+            Assert.True(Regex.Matches(output, "no active object named CrossHair").Count < 239);
             Assert.True(Stat(output, "Score:Coins:") >= 5);
             Assert.True(Stat(output, "Score:Health") > 100);
             Assert.DoesNotContain("Exception", output);
