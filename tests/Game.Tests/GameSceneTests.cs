@@ -51,11 +51,12 @@ namespace Game.Tests
             // The first throw brings the thrown-object hint, which follows it.
             string thrown = string.Concat(System.Linq.Enumerable.Repeat("wait 0.5\nclick ThrownTutorial(Clone)\n", 20));
             // Turned to zone 1, zone 0's button (no warning on it) lies where the weapon boxes were before the panel slid
-            // away: a tap there is a touch on the game (an interception attempt), not a weapon choice.
+            // away: a tap there is a touch on the game (an interception attempt), not a weapon choice. Zone 0 may attack
+            // again from 12 s, so a second tap comes after the wave's 20 s, when the zones have stopped.
             string first = PlayerRun.Run(FromMenu + "tap Car\nwait 24\nclick CameraControlButton0\nclick CameraControlButton1\n"
                 + "click AmbushRotationTutorial\nclick InterceptionAttempt\ntap Car\n" + thrown
                 + "wait 1.2\ntap CameraControlButton1\nwait 0.2\ntap CameraControlButton1\nwait 2\nclick CameraControlButton1/bg\n"
-                + "tap CameraControlButton0\nwait 2\ntap CameraControlButton0\nclick InterceptionAttempt\nclick AmbushRotationTutorial\nwait 20", dir);
+                + "tap CameraControlButton0\nwait 4\ntap CameraControlButton0\nclick InterceptionAttempt\nclick AmbushRotationTutorial\nwait 20", dir);
             // The camera turned to zone 1 (its warning is off) and the tap on zone 0's place reached the game.
             Assert.Equal(1, Count(first, "no active object named CameraControlButton"));
             Assert.Contains("no active object named CameraControlButton1/bg", first);
